@@ -1,0 +1,69 @@
+using Ant.SOA.Core.Entities;
+using Ant.SOA.Core.Utility;
+using System.Linq;
+using Ant.SOA.Core.Utility.Serialization;
+using Ant.SOA.Core.Enums;
+using Ant.SOA.Core.Exceptions;
+using Ant.SOA.Core.Assert;
+using System;
+using System.Text.RegularExpressions;
+using System.Reflection;
+
+
+namespace Ant.SOA.Core.Respond
+{
+    static class SOARequestEntityFactory
+    {
+        public static ISOARequestEntity GetSOARequest()
+        {
+            string request = HttpHelper.GetRequest();
+            SOADebugger.AssertIsNotNullOrWhiteSpace(request, new SOAException(ResponseCode.ParamError.C1001, "未获取到请求：请求为空"));
+            var version = GetProtocolFromRequest(request);
+
+            switch (version)
+            {//新增协议请按照版本号依次新增case
+                case ProtocolVersion.V201204261002:
+                    return HandleRequest(request.Substring(12));
+                default:
+                    throw new SOAException(ResponseCode.ConfigError.C7003, "协议版本未识别");
+            }
+
+        }
+
+        private static ISOARequestEntity HandleRequest(string request)
+        {//当前协议格式为#antsoa#为分隔符，将请求头转化为 当前请求头相关对象，将请求体 转化为 请求体相关对象
+            string[] arrs = Regex.Split(request, "#antsoa#", RegexOptions.IgnoreCase);
+            RequestHeaderEntity header;
+            IRequestEntity entity = null;
+            switch (arrs.Length)
+            {
+                case 1:
+                    header = SerializerFactory.ToObject<RequestHeaderEntity>(arrs[0], SerializerType.JSON);
+                    break;
+                case 4:
+                    header = SerializerFactory.ToObject<RequestHeaderEntity>(arrs[0], SerializerType.JSON);
+                    var ass = Assembly.Load(arrs[2]);
+                    var entityType = ass.GetType(arrs[1], false, false);
+                    if (entityType == null || entityType.IsAbstract || !typeof(IRequestEntity).IsAssignableFrom(entityType))
+                        throw new SOAException(ResponseCode.AppError.C4000, "初始化请求实体失败");
+                    entity = (IRequestEntity)SerializerFactory.ToObject(arrs[3], entityType, SerializerType.JSON);
+                    break;
+                default:
+                    throw new SOAException(ResponseCode.AppError.C4000, "请求数据无效");
+            }
+            return new SOARequestEntity(header, entity);
+        }
+
+        private static ProtocolVersion GetProtocolFromRequest(string request)
+        {
+            //根据协议判断当前请求的版本，以协议作为分割区分，老版本和新版本之间独立，不能有任何依赖
+            string version = request.Substring(0, 12);
+            ProtocolVersion version_enum;
+            Enum.TryParse(version, false, out version_enum);
+            //throw ex if version is not defined (if name is not exist)
+            if (!Enum.GetNames(typeof(ProtocolVersion)).Any(p => p.Equals(version_enum.ToString(), StringComparison.OrdinalIgnoreCase)) || version_enum == ProtocolVersion.Unidentifiability) throw new SOAException(ResponseCode.ConfigError.C7003, "协议版本未识别");
+
+            return version_enum;
+        }
+    }
+}

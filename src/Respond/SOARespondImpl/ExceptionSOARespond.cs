@@ -1,0 +1,63 @@
+using System;
+using Ant.SOA.Core.Assert;
+using Ant.SOA.Core.Entities;
+using Ant.SOA.Core.Exceptions;
+using Ant.SOA.Core.Protocal;
+
+namespace Ant.SOA.Core.Respond.SOARespondImpl
+{
+    /// <summary>
+    /// 通过Exception创建的SOAResponse
+    /// </summary>
+    internal sealed class ExceptionSOARespond : ISOARespond
+    {
+        private readonly Exception _innerEx;
+        private readonly IRespondBuilder _contentBuilder;
+
+        public ExceptionSOARespond(Exception ex, ResponseHeaderEntity header)
+        {
+            _innerEx = ex ?? new SOAException(Enums.ResponseCode.AppError.C4000, "错误捕获异常");
+            _contentBuilder = new RespondBuilder();
+            ResponseHeader = header ?? new ResponseHeaderEntity(Enums.ResponseCode.AppError.C4000, "请求头部未初始化");
+        }
+
+        #region ISOARespond接口实现
+
+        public Type HandlerType { get; private set; }
+        public ISOARequestEntity Request { get; private set; }
+        public ResponseHeaderEntity ResponseHeader { get; private set; }
+
+        public string GetRespondContent()
+        {
+            string rspCode = Enums.ResponseCode.GetRspCode(Enums.ResponseCode.AppError.C4000);
+            SOAException buzException = _innerEx as SOAException;
+            if (buzException != null)
+            {
+                rspCode = Enums.ResponseCode.GetRspCode(buzException.RspCode);
+            }
+            string rspDesc = _innerEx.Message;
+
+            if (string.IsNullOrWhiteSpace(rspCode) || rspCode.StartsWith("0"))
+            {
+                rspCode = Enums.ResponseCode.GetRspCode(Enums.ResponseCode.AppError.C4000);
+            }
+
+            //序列化响应头 用于返回供调试
+            ResponseHeader.RspCode = rspCode;
+            ResponseHeader.RspDesc = rspDesc;
+            ResponseHeader.RspExceptionMessage = _innerEx.Message;
+            ResponseHeader.RspException = _innerEx.StackTrace;
+            if (_innerEx.InnerException != null)
+            {
+                ResponseHeader.RspInnerExceptionMessage = _innerEx.InnerException.Message;
+                ResponseHeader.RspInnerException = _innerEx.InnerException.StackTrace;
+            }
+
+            ResponseHeader.InterfaceProcessEnd = DateTime.Now;
+            _contentBuilder.AppendHeader(ResponseHeader);
+            return _contentBuilder.GetContent();
+        }
+
+        #endregion ISOARespond接口实现
+    }
+}
