@@ -2,7 +2,6 @@ using System;
 using Ant.SOA.Core.Assert;
 using Ant.SOA.Core.Entities;
 using Ant.SOA.Core.Exceptions;
-using Ant.SOA.Core.Protocal;
 
 namespace Ant.SOA.Core.Respond.SOARespondImpl
 {

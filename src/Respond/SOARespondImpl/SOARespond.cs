@@ -4,7 +4,6 @@ using Ant.SOA.Core.Entities;
 using Ant.SOA.Core.Enums;
 using Ant.SOA.Core.Exceptions;
 using Ant.SOA.Core.Config;
-using Ant.SOA.Core.Protocal;
 
 namespace Ant.SOA.Core.Respond.SOARespondImpl
 {
