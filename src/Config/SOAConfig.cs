@@ -249,6 +249,7 @@ namespace Ant.SOA.Core.Config
             }
 
             var interfaceNodeList = root.SelectNodes("InterfaceList/Namespace");
+            _instance.IoCConfig.InterfaceList = new List<SOAIoCInterfaceConfig>();
             string key, value;
             if (interfaceNodeList != null && interfaceNodeList.Count > 0)
             {
@@ -283,8 +284,6 @@ namespace Ant.SOA.Core.Config
                         });
                     }
 
-                    // InterfaceList is not cleared on reload, so each reload appends the interface
-                    // entries again.
                     _instance.IoCConfig.InterfaceList.Add(interfaceConfig);
                 }
             }

@@ -10,7 +10,7 @@ namespace Ant.SOA.Core.Entities
     /// <summary>
     /// 异常响应实体
     /// </summary>
-    public class ExceptionSOAResponseEntity : SOAResponseEntity
+    public class ExceptionSOAResponseEntity : SOAResponseEntity, ISOAResponseEntity
     {
         /// <summary>
         /// 异常响应实体

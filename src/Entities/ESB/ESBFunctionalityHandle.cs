@@ -152,6 +152,21 @@ namespace Ant.SOA.Core.Entities.ESB
             }
         }
 
+        /// <summary>
+        /// Posts the provider's server log as logSrv followed by its JSON, in the background.
+        /// </summary>
+        public void BeginSaveLog(LogServerDataEntity log)
+        {
+            try
+            {
+                new Action<object>(PostLogToESB).BeginInvoke(log, null, null);
+            }
+            catch (Exception)
+            {
+
+            }
+        }
+
         private MonitorLogEntity ProcessToMonitorLogEntity(ISOAHttpRequesting requesting, ISOAResponseEntity responseEntity)
         {
 
@@ -239,7 +254,7 @@ namespace Ant.SOA.Core.Entities.ESB
         }
 
 
-        private void PostLogToESB(MonitorLogEntity log)
+        private void PostLogToESB(object log)
         {
             try
             {
@@ -253,7 +268,7 @@ namespace Ant.SOA.Core.Entities.ESB
                 {
                     return;
                 }
-                var sendData = SerializerFactory.ToSerialize(log, SerializerType.JSON);
+                var sendData = (log is LogServerDataEntity ? ESBActionType.logSrv.ToString() : "") + SerializerFactory.ToSerialize(log, SerializerType.JSON);
                 HttpHelper.GetResponse(LOGURL, sendData, ESBRequestTimeoutMillseconds);
             }
             catch (Exception)

@@ -62,6 +62,7 @@ namespace Ant.SOA.Core.Respond.SOARespondImpl
             finally
             {
                 LogSrvData.RspSentTime = DateTime.Now;
+                Entities.ESB.ESBFunctionalityHandle.Instance.BeginSaveLog(LogSrvData);
             }
         }
 

@@ -16,7 +16,7 @@ namespace Ant.SOA.Core.Entities.Filters.SOAFieldAction
             if (meta.MetaProperty == null || meta.FatherObj == null) return;
             if (meta.EntityType.IsValueType) return;
             if (TypeHelper.IsComplex(meta.EntityType)) return;
-            // Throws NullReferenceException when the entity value is null.
+            if (meta.Entity == null) return;
             var encodedValue = UtilTools.Base64Encode(meta.Entity.ToString());
            meta.MetaProperty.SetValue(meta.FatherObj, encodedValue, null);
         }
