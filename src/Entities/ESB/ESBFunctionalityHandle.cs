@@ -393,9 +393,11 @@ namespace Ant.SOA.Core.Entities.ESB
             {
 
                 var locked = false;
+                // IsDisableByESBStatus replaces _esbStatus, so the object locked is kept to be released.
+                var lockedStatus = _esbStatus;
                 // Waits up to 3100 ms, just over the 3000 ms request timeout, so a second caller
                 // can outlast one status call in progress.
-                Monitor.TryEnter(_esbStatus, 3100, ref locked);
+                Monitor.TryEnter(lockedStatus, 3100, ref locked);
                 if (locked)
                 {
                     try
@@ -409,9 +411,7 @@ namespace Ant.SOA.Core.Entities.ESB
                     }
                     finally
                     {
-                        // The lock object is the current _esbStatus, but IsDisableByESBStatus
-                        // replaces that field, so later callers may lock a different object.
-                        Monitor.Exit(_esbStatus);
+                        Monitor.Exit(lockedStatus);
                     }
                 }
 
