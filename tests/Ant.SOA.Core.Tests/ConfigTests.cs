@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using Ant.SOA.Core.Config;
 using Ant.SOA.Core.Exceptions;
 using Ant.SOA.Core.Requesting;
@@ -12,9 +14,44 @@ namespace Ant.SOA.Tests
     /// </summary>
     public class ConfigTests
     {
+        [Collection("joined")]
+        public class Reload
+        {
+            private readonly Joined _joined;
+
+            public Reload(Joined joined)
+            {
+                _joined = joined;
+            }
+
+            private static string Greet(string param)
+            {
+                return SOAIoCFactory.GetInterface("Demo").GetMethod("Greet").GetRequester(param).GetResponse().Header.RspCode;
+            }
+
+            [Fact]
+            public void AChangedFileIsReadAgain()
+            {
+                // Both codes come before any request is sent: 7004 for a method not configured,
+                // 1003 for a configured one whose Lang breaks its rule.
+                _joined.Reconfigure(_joined.Config(greet: false), () => Greet("lang=EN") == "7004");
+                try
+                {
+                    Assert.Equal("0000", SOAIoCFactory.GetInterface("Demo").GetMethod("Add").GetRequester("a=1&b=1").GetResponse().Header.RspCode);
+                }
+                finally
+                {
+                    _joined.Reconfigure(_joined.Config(), () => Greet("lang=EN") == "1003");
+                }
+            }
+        }
+
         public class ConfigProbe : MarshalByRefObject
         {
-            public string Load(string path)
+            /// <summary>
+            /// Loads the file, calls Add under each key, and gives background posts time to finish.
+            /// </summary>
+            public string Load(string path, int settleMilliseconds, string[] keys)
             {
                 try
                 {
@@ -24,17 +61,19 @@ namespace Ant.SOA.Tests
                 {
                     return "load " + ex.RspCode.ToString("d");
                 }
-                return SOAIoCFactory.GetInterface("Nope").GetMethod("Add").GetRequester("a=1").GetResponse().Header.RspCode;
+                var codes = keys.Select(key => SOAIoCFactory.GetInterface(key).GetMethod("Add").GetRequester("a=1").GetResponse().Header.RspCode).ToArray();
+                Thread.Sleep(settleMilliseconds);
+                return string.Join(",", codes.Distinct());
             }
         }
 
-        private static string LoadInNewDomain(string path)
+        internal static string LoadInNewDomain(string path, int settleMilliseconds = 0, params string[] keys)
         {
             var domain = AppDomain.CreateDomain("config", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 var probe = (ConfigProbe)domain.CreateInstanceAndUnwrap(typeof(ConfigProbe).Assembly.FullName, typeof(ConfigProbe).FullName);
-                return probe.Load(path);
+                return probe.Load(path, settleMilliseconds, keys.Length == 0 ? new[] { "Nope" } : keys);
             }
             finally
             {
@@ -50,6 +89,11 @@ namespace Ant.SOA.Tests
                 + "<InterfaceList><Namespace key=\"Demo\" value=\"Ant.SOA.Interface.Demo\"><Method name=\"Add\" request=\"AddRequest\" response=\"AddResponse\"/></Namespace></InterfaceList></Ant.SOA.Interface>");
             Assert.Equal("7004", LoadInNewDomain(path));
             Assert.Equal("load 7000", LoadInNewDomain(path + ".missing"));
+            File.WriteAllText(path, "<Ant.SOA.Interface><ProtocolVersion>");
+            Assert.Equal("load 7000", LoadInNewDomain(path));
+            File.WriteAllText(path, "<Ant.SOA.Interface><ProtocolVersion>201204261002</ProtocolVersion><AccountID>not a guid</AccountID></Ant.SOA.Interface>");
+            Assert.Equal("7002", LoadInNewDomain(path));
+            File.Delete(path);
         }
     }
 }

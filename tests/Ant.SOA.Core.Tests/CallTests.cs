@@ -1,0 +1,109 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Runtime.Serialization;
+using Ant.SOA.Core.Entities;
+using Ant.SOA.Core.Requesting;
+using Ant.SOA.Core.SOAHttp;
+using Ant.SOA.Core.Utility.Serialization;
+using Ant.SOA.Interface.Demo.Entities;
+using Xunit;
+
+namespace Ant.SOA.Interface.Offline.Entities
+{
+    /// <summary>
+    /// A request whose namespace is configured with a URL where nothing listens.
+    /// </summary>
+    [DataContract]
+    public class PingRequest : BaseRequestEntity
+    {
+    }
+}
+
+namespace Ant.SOA.Tests
+{
+    [Collection("joined")]
+    public class CallTests
+    {
+        private readonly Joined _joined;
+
+        public CallTests(Joined joined)
+        {
+            _joined = joined;
+        }
+
+        private static ISOAResponseEntity Call(string method, string param)
+        {
+            return SOAIoCFactory.GetInterface("Demo").GetMethod(method).GetRequester(param).GetResponse();
+        }
+
+        [Fact]
+        public void IoCCallsReturnTheBusinessResultTypedAndDynamic()
+        {
+            var byString = Call("Add", "a=1&b=2");
+            Assert.True(byString.IsRequestSuccess);
+            Assert.Equal(3, byString.GetBody<AddResponse>().Sum);
+            Assert.Equal(3, ((dynamic)byString.GetDynamicBody()).Sum);
+
+            var byDictionary = SOAIoCFactory.GetInterface("Demo").GetMethod("Greet")
+                .GetRequester(new Dictionary<string, string> { { "Name", "蚂蚁" } }).GetResponse();
+            Assert.Equal("你好，蚂蚁！", byDictionary.GetBody<GreetResponse>().Message);
+            Assert.Equal("你好，蚂蚁！", ((dynamic)byDictionary.GetSOADynamicBody()).Message);
+
+            var byEntity = SOAIoCFactory.GetInterface("Demo").GetMethod("Add").GetRequester(new AddRequest { A = 2, B = 5 }).GetResponse();
+            Assert.Equal(7, ((AddResponse)byEntity.GetBody()).Sum);
+        }
+
+        [Fact]
+        public void DirectCallsReturnTheBusinessResultWithANullBase64FieldKeptNull()
+        {
+            var typed = SOAHttpHelper.GetResposne<GreetResponse>(new GreetRequest { Name = "Ant", Lang = "en" }, new RequestHeaderEntity("Greet"));
+            Assert.Equal("0000", typed.Header.RspCode);
+            Assert.Equal("Hello, Ant!", typed.Body.Message);
+            Assert.Null(typed.Body.Remark);
+
+            var plain = SOAHttpHelper.GetResponse(new AddRequest { A = 4, B = 4 }, new RequestHeaderEntity("Add"));
+            Assert.Equal(8, plain.GetBody<AddResponse>().Sum);
+        }
+
+        [Fact]
+        public void CallerSideFailuresAnswerTheirCodes()
+        {
+            Assert.Equal("7004", SOAIoCFactory.GetInterface("Nope").GetMethod("Add").GetRequester("a=1").GetResponse().Header.RspCode);
+            Assert.Equal("7004", Call("Sub", "a=1").Header.RspCode);
+
+            var required = Call("Add", "b=3");
+            Assert.Equal("1001", required.Header.RspCode);
+            Assert.Null(required.GetBody<AddResponse>());
+            Assert.Equal("1001", required.Header.RspCode);
+            Assert.Equal("参数A不能为空", required.Header.RspDesc);
+
+            Assert.Equal("1001", Call("Greet", "name=abcdefghijk").Header.RspCode);
+            Assert.Equal("4000", Call("Add", "a=x").Header.RspCode);
+
+            var regex = Call("Greet", "name=ant&lang=EN");
+            Assert.Equal("1003", regex.Header.RspCode);
+            // Raised inside this library, which is flagged as the caller's assembly (3 = Caller).
+            Assert.Contains("\"extp\":3", _joined.Esb.WaitFor("monitorlog", "\"rc\":\"1003\""));
+
+            var offline = SOAHttpHelper.GetResponse(new Interface.Offline.Entities.PingRequest(), new RequestHeaderEntity("Ping"));
+            Assert.Equal("3001", offline.Header.RspCode);
+        }
+
+        [Fact]
+        public void ProviderSideFailuresAnswerTheirCodes()
+        {
+            var business = SOAIoCFactory.GetInterface("Demo").GetMethod("Add").GetRequester(new AddRequest { A = -1, B = 2 }).GetResponse();
+            Assert.False(business.IsRequestSuccess);
+            Assert.Equal("8000", business.Header.RspCode);
+            Assert.Equal("A不能为负数", business.Header.RspDesc);
+
+            Assert.Equal("6005", SOAHttpHelper.GetResponse(new AddRequest { A = 1 }, new RequestHeaderEntity("Nope")).Header.RspCode);
+
+            using (var client = new WebClient())
+            {
+                var reply = client.UploadString(_joined.DemoUrl, "999999999999{}#antsoa#x#antsoa#y#antsoa#{}");
+                Assert.Equal("7003", reply.ToObject<ResponseHeaderEntity>(SerializerType.JSON).RspCode);
+            }
+        }
+    }
+}
