@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Ant.SOA.Core.Config;
 using Ant.SOA.Core.Exceptions;
@@ -53,6 +54,8 @@ namespace Ant.SOA.Tests
             /// </summary>
             public string Load(string path, int settleMilliseconds, string[] keys)
             {
+                // The contract assembly is loaded before the config, as a program does.
+                Assembly.Load("Ant.SOA.Interface.Demo");
                 try
                 {
                     SOAConfigurator.Configurate(new FileInfo(path));

@@ -35,9 +35,7 @@ namespace Ant.SOA.Tests
             // A fresh AppDomain has not checked the ESB status yet: each of these failed calls
             // posts its monitor log at once, and each post checks the status first.
             var path = Path.GetTempFileName();
-            File.WriteAllText(path, string.Format("<Ant.SOA.Interface><ProtocolVersion>201204261002</ProtocolVersion><AccountID>6f9619ff-8b86-d011-b42d-00c04fc964ff</AccountID><UrlList>"
-                + "<UrlConfig><Namespace>Ant.SOA.ESB</Namespace><Url>{0}esb</Url></UrlConfig><UrlConfig><Namespace>Ant.SOA.ESB.Log</Namespace><Url>{0}log</Url></UrlConfig>"
-                + "</UrlList><InterfaceList><Namespace key=\"Demo\" value=\"Ant.SOA.Interface.Demo\"><Method name=\"Add\" request=\"AddRequest\" response=\"AddResponse\"/></Namespace></InterfaceList></Ant.SOA.Interface>", _joined.EsbPrefix));
+            File.WriteAllText(path, _joined.Config());
             var keys = new[] { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() }.Select(key => key.ToString()).ToArray();
             Assert.Equal("7004", ConfigTests.LoadInNewDomain(path, 2000, keys));
             File.Delete(path);
@@ -48,11 +46,17 @@ namespace Ant.SOA.Tests
         }
 
         [Fact]
-        public void RemoteUrlsComeFromTheEsbAndAreCached()
+        public void RemoteUrlsComeFromTheEsbOrElseFromTheirCache()
         {
             Assert.Contains("Ant.SOA.Interface.Demo", _joined.Esb.WaitFor("InterfaceUrl", "->"));
             var cache = File.ReadAllText(_joined.BaseDir + "App_Data/Config/SOAConfig/Ant.SOA.Interface.Url.Config");
             Assert.Contains(_joined.DemoUrl.Replace("/", "\\/"), cache);
+
+            // Where the ESB does not answer, a fresh load reads the Demo URL from the cache file.
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, _joined.Config(esbPrefix: _joined.DeadUrl));
+            Assert.Equal("0000", ConfigTests.LoadInNewDomain(path, 0, "Demo"));
+            File.Delete(path);
         }
 
         [Fact]

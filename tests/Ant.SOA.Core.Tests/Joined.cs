@@ -55,7 +55,7 @@ namespace Ant.SOA.Tests
             get { return BaseDir + "App_Data/Config/Ant.SOA.Interface.Config"; }
         }
 
-        public string Config(bool dataTrace = true, bool greet = true)
+        public string Config(bool dataTrace = true, bool greet = true, string esbPrefix = null)
         {
             return string.Format(@"<Ant.SOA.Interface>
   <ProtocolVersion>201204261002</ProtocolVersion>
@@ -71,7 +71,7 @@ namespace Ant.SOA.Tests
       <Method name=""Add"" request=""AddRequest"" response=""AddResponse""/>{3}
     </Namespace>
   </InterfaceList>
-</Ant.SOA.Interface>", dataTrace ? "true" : "false", EsbPrefix, DeadUrl,
+</Ant.SOA.Interface>", dataTrace ? "true" : "false", esbPrefix ?? EsbPrefix, DeadUrl,
                 greet ? @"<Method name=""Greet"" request=""GreetRequest"" response=""GreetResponse""/>" : "");
         }
 
