@@ -136,11 +136,14 @@ namespace Ant.SOA.Core.Entities.ESB
             BeginSaveLog(ProcessToMonitorLogEntity(requesting,responseEntity));
         }
 
-        public void BeginSaveLog(MonitorLogEntity log)
+        /// <summary>
+        /// Posts a MonitorLogEntity, or the provider's LogServerDataEntity as logSrv followed by its JSON.
+        /// </summary>
+        public void BeginSaveLog(object log)
         {
             try
             {
-                var postLogToESB = new Action<MonitorLogEntity>(PostLogToESB);
+                var postLogToESB = new Action<object>(PostLogToESB);
                 // Posting runs on a thread-pool thread through the delegate's BeginInvoke;
                 // EndInvoke is never called, so failures there are handled only inside
                 // PostLogToESB.
@@ -149,21 +152,6 @@ namespace Ant.SOA.Core.Entities.ESB
             catch (Exception)
             {
                 
-            }
-        }
-
-        /// <summary>
-        /// Posts the provider's server log as logSrv followed by its JSON, in the background.
-        /// </summary>
-        public void BeginSaveLog(LogServerDataEntity log)
-        {
-            try
-            {
-                new Action<object>(PostLogToESB).BeginInvoke(log, null, null);
-            }
-            catch (Exception)
-            {
-
             }
         }
 
