@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Ant.SOA.Core.Config;
 using Ant.SOA.Core.Exceptions;
 using Ant.SOA.Core.Requesting;
@@ -50,9 +49,10 @@ namespace Ant.SOA.Tests
         public class ConfigProbe : MarshalByRefObject
         {
             /// <summary>
-            /// Loads the file, calls Add under each key, and gives background posts time to finish.
+            /// Loads the file, calls Add under each key and, given the stand-in's output, waits there
+            /// for each call's monitor log before the domain is unloaded.
             /// </summary>
-            public string Load(string path, int settleMilliseconds, string[] keys)
+            public string Load(string path, string[] keys, Recorder esb)
             {
                 // The contract assembly is loaded before the config, as a program does.
                 Assembly.Load("Ant.SOA.Interface.Demo");
@@ -65,18 +65,18 @@ namespace Ant.SOA.Tests
                     return "load " + ex.RspCode.ToString("d");
                 }
                 var codes = keys.Select(key => SOAIoCFactory.GetInterface(key).GetMethod("Add").GetRequester("a=1").GetResponse().Header.RspCode).ToArray();
-                Thread.Sleep(settleMilliseconds);
+                if (esb != null) Joined.Wait(() => keys.All(key => esb.Lines("monitorlog").Any(line => line.Contains(key))));
                 return string.Join(",", codes.Distinct());
             }
         }
 
-        internal static string LoadInNewDomain(string path, int settleMilliseconds = 0, params string[] keys)
+        internal static string LoadInNewDomain(string path, Recorder esb = null, params string[] keys)
         {
             var domain = AppDomain.CreateDomain("config", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
                 var probe = (ConfigProbe)domain.CreateInstanceAndUnwrap(typeof(ConfigProbe).Assembly.FullName, typeof(ConfigProbe).FullName);
-                return probe.Load(path, settleMilliseconds, keys.Length == 0 ? new[] { "Nope" } : keys);
+                return probe.Load(path, keys.Length == 0 ? new[] { "Nope" } : keys, esb);
             }
             finally
             {

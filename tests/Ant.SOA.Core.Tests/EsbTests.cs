@@ -37,7 +37,7 @@ namespace Ant.SOA.Tests
             var path = Path.GetTempFileName();
             File.WriteAllText(path, _joined.Config());
             var keys = new[] { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() }.Select(key => key.ToString()).ToArray();
-            Assert.Equal("7004", ConfigTests.LoadInNewDomain(path, 2000, keys));
+            Assert.Equal("7004", ConfigTests.LoadInNewDomain(path, _joined.Esb, keys));
             File.Delete(path);
             foreach (var key in keys)
             {
@@ -55,7 +55,7 @@ namespace Ant.SOA.Tests
             // Where the ESB does not answer, a fresh load reads the Demo URL from the cache file.
             var path = Path.GetTempFileName();
             File.WriteAllText(path, _joined.Config(esbPrefix: _joined.DeadUrl));
-            Assert.Equal("0000", ConfigTests.LoadInNewDomain(path, 0, "Demo"));
+            Assert.Equal("0000", ConfigTests.LoadInNewDomain(path, null, "Demo"));
             File.Delete(path);
         }
 
