@@ -21,7 +21,7 @@ namespace Ant.SOA.Core.Assert
 
         public static void Assert(this Func<bool> conditionFunc, SOAException exception)
         {
-            if (conditionFunc())
+            if (!conditionFunc())
             {
                 AssertThrows(exception);
             }

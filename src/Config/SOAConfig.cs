@@ -19,11 +19,18 @@ namespace Ant.SOA.Core.Config
     sealed class SOAConfig
     {
         /// <summary>
-        /// Lazily created by InitSOAConfig under SyncRoot; volatile so a thread that sees it
-        /// non-null after the unlocked check also sees the assigned reference.
+        /// Lazily created by InitSOAConfig under SyncRoot; volatile so a thread that passes the
+        /// unlocked check also sees the assigned reference.
         /// </summary>
         private static volatile SOAConfig _instance;
         private static readonly object SyncRoot = new Object();
+
+        /// <summary>
+        /// Set once Configurate has filled _instance. Until then other threads wait on SyncRoot,
+        /// while the loading thread, re-entering through ReadConfig, gets the instance being filled.
+        /// </summary>
+        private static volatile bool _configured;
+        private static bool _loading;
 
         private static string _remoteUrlConfigPath;
 
@@ -79,14 +86,17 @@ namespace Ant.SOA.Core.Config
                     {
                         // The registry result is appended only when no entry with a non-blank Url
                         // exists for the key, so a blank local entry stays in the list beside the
-                        // fetched one.
-                        if (!UrlList.Any(p => p.NameSpace.Equals(key, StringComparison.OrdinalIgnoreCase) && !String.IsNullOrWhiteSpace(p.Url)))
+                        // fetched one. SyncRoot keeps other lookups and reloads out of the list.
+                        lock (SyncRoot)
                         {
-                            UrlList.Add(handle);
+                            if (!UrlList.Any(p => p.NameSpace.Equals(key, StringComparison.OrdinalIgnoreCase) && !String.IsNullOrWhiteSpace(p.Url)))
+                            {
+                                UrlList.Add(handle);
+                            }
+                            // Every successful registry lookup rewrites the whole cache file with the
+                            // current list.
+                            CacheUrlListToFile();
                         }
-                        // Every successful registry lookup rewrites the whole cache file with the
-                        // current list.
-                        CacheUrlListToFile();
                         return handle;
                     }
                 }
@@ -104,19 +114,25 @@ namespace Ant.SOA.Core.Config
         /// <returns></returns>
         internal static SOAConfig InitSOAConfig(FileInfo configFile = null)
         {
-            if (_instance == null)
+            if (!_configured)
             {
                 lock (SyncRoot)
                 {
-                    if (_instance == null)
+                    if (!_configured && !_loading)
                     {
-                        // The instance is published before Configurate runs, because ReadConfig
-                        // writes through _instance; a thread that skips the lock can see it before
-                        // it is filled in.
-                        _instance = new SOAConfig();
-                        // If Configurate throws, _instance stays assigned, so later calls return
-                        // the unconfigured instance instead of retrying.
-                        Configurate(configFile);
+                        // ReadConfig writes through _instance. If Configurate throws, the next call
+                        // reads the file again into the same instance.
+                        _instance = _instance ?? new SOAConfig();
+                        _loading = true;
+                        try
+                        {
+                            Configurate(configFile);
+                            _configured = true;
+                        }
+                        finally
+                        {
+                            _loading = false;
+                        }
                     }
                 }
             }
@@ -158,7 +174,7 @@ namespace Ant.SOA.Core.Config
                 // Parsing runs once now, then again through the file listener on each change, with
                 // ReadConfig as the callback.
                 ReadConfig(configontent);
-                FileListener.CreateListener(configFile, ReadConfig);
+                FileListener.CreateListener(configFile, content => { lock (SyncRoot) ReadConfig(content); });
             }
             catch (Exception ex)
             {
@@ -219,7 +235,7 @@ namespace Ant.SOA.Core.Config
             var urlNodeList = root.SelectNodes("UrlList/UrlConfig");
             // The list is replaced on each reload, so entries added earlier from the registry or
             // cache are dropped until refetched.
-            _instance.UrlList = new List<UrlConfig>();
+            var urlList = new List<UrlConfig>();
             String nameSpace,url;
             if (urlNodeList != null && urlNodeList.Count > 0)
             {
@@ -238,7 +254,7 @@ namespace Ant.SOA.Core.Config
                     url = SOAConfigHelper.GetConfigNodeValue<string>(node, "Url", null);
                     if (!String.IsNullOrWhiteSpace(nameSpace))
                     {
-                        _instance.UrlList.Add(
+                        urlList.Add(
                             new UrlConfig()
                             {
                                 NameSpace = nameSpace,
@@ -247,9 +263,10 @@ namespace Ant.SOA.Core.Config
                     }
                 }
             }
+            _instance.UrlList = urlList;
 
             var interfaceNodeList = root.SelectNodes("InterfaceList/Namespace");
-            _instance.IoCConfig.InterfaceList = new List<SOAIoCInterfaceConfig>();
+            var interfaceList = new List<SOAIoCInterfaceConfig>();
             string key, value;
             if (interfaceNodeList != null && interfaceNodeList.Count > 0)
             {
@@ -284,9 +301,10 @@ namespace Ant.SOA.Core.Config
                         });
                     }
 
-                    _instance.IoCConfig.InterfaceList.Add(interfaceConfig);
+                    interfaceList.Add(interfaceConfig);
                 }
             }
+            _instance.IoCConfig.InterfaceList = interfaceList;
 
             // Registry failures are reported and swallowed so a reload still completes with the
             // local URLs.

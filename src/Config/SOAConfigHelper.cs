@@ -18,10 +18,10 @@ namespace Ant.SOA.Core.Config
         {
             if (Config.IoCConfig != null && Config.IoCConfig.InterfaceList != null)
             {
-                return Config.IoCConfig.InterfaceList.Count == 0;
+                return Config.IoCConfig.InterfaceList.Count > 0;
             }
 
-            return true;
+            return false;
         }
 
         public static XmlNode GetConfigRoot(string configString)

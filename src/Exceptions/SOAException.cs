@@ -72,13 +72,23 @@ namespace Ant.SOA.Core.Exceptions
         internal SOAException(string message, SOAExceptionType exceptionType= SOAExceptionType.Unspecified, Exception innerEx=null) :base(message,innerEx)
         {
             ExceptionType = exceptionType;
-            ExceptionType = GetExceptionTypeByAssembly(Assembly.GetCallingAssembly());
+            if (exceptionType == SOAExceptionType.Unspecified) ExceptionType = GetExceptionTypeByAssembly(Assembly.GetCallingAssembly());
         }
 
 
         public SOAException(SerializationInfo info, StreamingContext context)
             : base(info, context)
-        { }
+        {
+            RspCode = (Enum)info.GetValue("RspCode", typeof(Enum));
+            ExceptionType = (SOAExceptionType)info.GetValue("ExceptionType", typeof(SOAExceptionType));
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("RspCode", RspCode, typeof(Enum));
+            info.AddValue("ExceptionType", ExceptionType);
+        }
 
     }
 }

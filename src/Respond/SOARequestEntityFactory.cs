@@ -8,6 +8,7 @@ using Ant.SOA.Core.Assert;
 using System;
 using System.Text.RegularExpressions;
 using System.Reflection;
+using Ant.SOA.Core.SOAAssembly;
 
 
 namespace Ant.SOA.Core.Respond
@@ -42,8 +43,10 @@ namespace Ant.SOA.Core.Respond
                     break;
                 case 4:
                     header = SerializerFactory.ToObject<RequestHeaderEntity>(arrs[0], SerializerType.JSON);
-                    var ass = Assembly.Load(arrs[2]);
-                    var entityType = ass.GetType(arrs[1], false, false);
+                    // The entity is looked up only among the loaded contract assemblies, by name.
+                    var assemblyName = new AssemblyName(arrs[2]).Name;
+                    var ass = EntityAssembly.Instance.CurrentAssemblyList.Find(p => p.GetName().Name.Equals(assemblyName, StringComparison.OrdinalIgnoreCase));
+                    var entityType = ass == null ? null : ass.GetType(arrs[1], false, false);
                     if (entityType == null || entityType.IsAbstract || !typeof(IRequestEntity).IsAssignableFrom(entityType))
                         throw new SOAException(ResponseCode.AppError.C4000, "初始化请求实体失败");
                     entity = (IRequestEntity)SerializerFactory.ToObject(arrs[3], entityType, SerializerType.JSON);

@@ -17,7 +17,7 @@ namespace Ant.SOA.Core.SOAHttp
             DateTime start = System.DateTime.Now;
             try
             {
-                ISOAResponseEntity soaRes = new SOARequester(header, entity).GetResponse();
+                ISOAResponseEntity soaRes = new SOARequester(header, entity, typeof(T)).GetResponse();
                 return new SOAResponseEntity<T>(soaRes as SOAResponseEntity);
             }
             catch (Exception ex)

@@ -103,6 +103,11 @@ namespace Ant.SOA.Tests
             {
                 var reply = client.UploadString(_joined.DemoUrl, "999999999999{}#antsoa#x#antsoa#y#antsoa#{}");
                 Assert.Equal("7003", reply.ToObject<ResponseHeaderEntity>(SerializerType.JSON).RspCode);
+
+                // The provider takes request entities only from the contract assemblies.
+                var type = typeof(Interface.Offline.Entities.PingRequest);
+                reply = client.UploadString(_joined.DemoUrl, string.Format("201204261002{0}#antsoa#{1}#antsoa#{2}#antsoa#{{}}", new RequestHeaderEntity("Add").JSONSerialization, type.FullName, type.Assembly.FullName));
+                Assert.Equal("初始化请求实体失败", reply.ToObject<ResponseHeaderEntity>(SerializerType.JSON).RspDesc);
             }
         }
     }

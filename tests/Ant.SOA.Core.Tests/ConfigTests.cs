@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using Ant.SOA.Core.Config;
 using Ant.SOA.Core.Exceptions;
 using Ant.SOA.Core.Requesting;
+using Ant.SOA.Core.Utility.Serialization;
 using Xunit;
 
 namespace Ant.SOA.Tests
@@ -67,6 +72,65 @@ namespace Ant.SOA.Tests
                 var codes = keys.Select(key => SOAIoCFactory.GetInterface(key).GetMethod("Add").GetRequester("a=1").GetResponse().Header.RspCode).ToArray();
                 if (esb != null) Joined.Wait(() => keys.All(key => esb.Lines("monitorlog").Any(line => line.Contains(key))));
                 return string.Join(",", codes.Distinct());
+            }
+        }
+
+        public class LoadProbe : MarshalByRefObject
+        {
+            /// <summary>
+            /// Loads the file on another thread and calls Add while the load waits for the interface
+            /// URLs from the ESB at esbPrefix, which answers that one lookup two seconds late and stops.
+            /// </summary>
+            public string CallWhileLoading(string path, string esbPrefix, string demoUrl)
+            {
+                Assembly.Load("Ant.SOA.Interface.Demo");
+                var esb = new HttpListener();
+                esb.Prefixes.Add(esbPrefix);
+                esb.Start();
+                var load = new Thread(() => SOAConfigurator.Configurate(new FileInfo(path)));
+                load.Start();
+                var lookup = esb.GetContext();
+                new Thread(() =>
+                {
+                    Thread.Sleep(2000);
+                    var urls = Encoding.UTF8.GetBytes(new Dictionary<string, string> { { "Ant.SOA.Interface.Demo", demoUrl } }.ToSerialize(SerializerType.JSON));
+                    lookup.Response.OutputStream.Write(urls, 0, urls.Length);
+                    lookup.Response.Close();
+                    esb.Close();
+                }).Start();
+                var code = SOAIoCFactory.GetInterface("Demo").GetMethod("Add").GetRequester("a=1&b=2").GetResponse().Header.RspCode;
+                load.Join();
+                return code;
+            }
+        }
+
+        [Collection("joined")]
+        public class Loading
+        {
+            private readonly Joined _joined;
+
+            public Loading(Joined joined)
+            {
+                _joined = joined;
+            }
+
+            [Fact]
+            public void ACallDuringTheFirstLoadWaitsForIt()
+            {
+                var path = Path.GetTempFileName();
+                var esbPrefix = string.Format("http://127.0.0.1:{0}/", Joined.FreePort());
+                File.WriteAllText(path, _joined.Config(esbPrefix: esbPrefix));
+                var domain = AppDomain.CreateDomain("loading", null, AppDomain.CurrentDomain.SetupInformation);
+                try
+                {
+                    var probe = (LoadProbe)domain.CreateInstanceAndUnwrap(typeof(LoadProbe).Assembly.FullName, typeof(LoadProbe).FullName);
+                    Assert.Equal("0000", probe.CallWhileLoading(path, esbPrefix, _joined.DemoUrl));
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                    File.Delete(path);
+                }
             }
         }
 

@@ -95,7 +95,7 @@ namespace Ant.SOA.Tests
             return true;
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

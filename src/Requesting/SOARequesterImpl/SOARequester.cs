@@ -45,12 +45,12 @@ namespace Ant.SOA.Core.Requesting.SOARequesterImpl
         /// </summary>
         /// <param name="header">SOA请求报文头实体</param>
         /// <param name="requestEntity"> SOA请求实体</param>
-        public SOARequester(RequestHeaderEntity header, IRequestEntity requestEntity)
+        /// <param name="responseEntityType">响应实体类型</param>
+        public SOARequester(RequestHeaderEntity header, IRequestEntity requestEntity, Type responseEntityType = null)
         {
             _requestEntity = requestEntity;
             _requestHeader = header;
-            // The response type field is never set in this constructor, so the header's response
-            // type becomes null here.
+            _resonseEntityType = responseEntityType;
             _requestHeader.ResponseEntityType =_resonseEntityType;
             _soaRequesting = SOARequestingFactory.GetRequesting(requestEntity, _requestHeader);
             _monitorLog = new MonitorLogEntity(requestEntity, header);
