@@ -52,6 +52,7 @@ namespace Ant.SOA.Core.Entities
                         var exportString = !String.IsNullOrWhiteSpace(EntityType.FullName) 
                             ? String.Format("未获取到请求地址|{0}|{1}", Environment.MachineName, EntityType.FullName) 
                             : String.Format("未获取到请求地址|{0}", Environment.MachineName);
+                        _urlConfig = null;
 
                         throw new SOAException(ResponseCode.ConfigError.C7001, exportString);
                     }
@@ -65,7 +66,7 @@ namespace Ant.SOA.Core.Entities
             get
             {
                 if (String.IsNullOrWhiteSpace(_namespace))
-                    _namespace = Regex.Split(EntityType.FullName, ".entities.", RegexOptions.IgnoreCase)[0];
+                    _namespace = Regex.Split(EntityType.FullName, @"\.entities\.", RegexOptions.IgnoreCase)[0];
                 return _namespace;
             }
         }

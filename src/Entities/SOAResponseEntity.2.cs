@@ -18,6 +18,9 @@ namespace Ant.SOA.Core.Entities
             if (baseEntity == null) return;
             Header = baseEntity.Header;
             RequestUrl = baseEntity.RequestUrl;
+            TransacationID = baseEntity.TransacationID;
+            RequestTime = baseEntity.RequestTime;
+            ResponseTime = baseEntity.ResponseTime;
             BodyJson = baseEntity.BodyJson;
             // Body is deserialized only when JSON is present; otherwise it stays null.
             if (!string.IsNullOrWhiteSpace(baseEntity.BodyJson))

@@ -101,8 +101,10 @@ namespace Ant.SOA.Core.Entities
             }
             catch (Exception ex)
             {
-                // A failure is recorded in the header and null is returned instead of throwing.
+                // A failure is recorded in the header, with the exception, and null is returned
+                // instead of throwing.
                 Header.InitByCode(Enums.ResponseCode.AppError.C4000, "实体反序列化失败");
+                Header.RspException = ex.ToString();
                 return default(T);
             }
         }
@@ -120,6 +122,7 @@ namespace Ant.SOA.Core.Entities
             catch (Exception ex)
             {
                 Header.InitByCode(Enums.ResponseCode.AppError.C4000, "实体反序列化失败");
+                Header.RspException = ex.ToString();
                 return null;
             }
         }
@@ -128,10 +131,9 @@ namespace Ant.SOA.Core.Entities
         {
             get
             {
-                // BodyType is checked even though the dynamic conversion reads only the JSON.
+                // The dynamic conversion reads only the JSON, so BodyType is not needed here.
                 if (_dynamicBody!=null)
                     return _dynamicBody;
-                SOADebugger.AssertIsNotNull(BodyType, new SOAException("响应实体类型读取失败"));
                 SOADebugger.AssertIsNotNullOrWhiteSpace(BodyJson, new SOAException("序列化实体出错"));
                 _dynamicBody = DynamicJsonConverter.ToObject(BodyJson);
                 return _dynamicBody;
@@ -187,7 +189,7 @@ namespace Ant.SOA.Core.Entities
         public Guid TransacationID
         {
             get;
-            private set;
+            protected set;
         }
 
         internal void SetReponseTime()

@@ -120,14 +120,14 @@ namespace Ant.SOA.Core.Utility
             if (obj == null || string.IsNullOrWhiteSpace(obj.ToString())) return "";
 
             // A value containing any of the five XML special characters is wrapped in CDATA
-            // instead of being escaped. A value that itself contains "]]>" would close the section
-            // early.
+            // instead of being escaped. A "]]>" inside the value is split across two sections so it
+            // does not close the section early.
             if (format == "{0}" && (obj.ToString().Contains("&") || obj.ToString().Contains("<") || obj.ToString().Contains(">") || obj.ToString().Contains("'") || obj.ToString().Contains("\"")))
             {
                 format = "<![CDATA[{0}]]>";
             }
             StringBuilder sb = new StringBuilder();
-            sb.AppendFormat(format, obj);
+            sb.AppendFormat(format, obj.ToString().Replace("]]>", "]]]]><![CDATA[>"));
             return sb.ToString();
         }
 
@@ -182,9 +182,10 @@ namespace Ant.SOA.Core.Utility
 
             IEnumerable list = obj as IEnumerable;
             StringBuilder sb = new StringBuilder();
-            // A null item would throw on GetType.
             foreach (var item in list)
             {
+                // A null item has no type to name its element, so it is left out.
+                if (item == null) continue;
                 sb.AppendFormat("<{0}>", item.GetType().Name);
                 // Items are serialized without property info, so no SOAField rules apply to list
                 // elements.
@@ -289,10 +290,11 @@ namespace Ant.SOA.Core.Utility
         {
             try
             {
-                // Only the first generic argument is used, so the property type must be a generic
-                // list type such as List<T>.
-                Type itemTypeInfo = property.PropertyType.GetGenericArguments()[0];
-                IList listVal = property.PropertyType.Assembly.CreateInstance(property.PropertyType.FullName, false) as IList;
+                // An array is filled through an ArrayList; otherwise only the first generic argument
+                // is used, so the property type must be a generic list type such as List<T>.
+                bool isArray = property.PropertyType.IsArray;
+                Type itemTypeInfo = isArray ? property.PropertyType.GetElementType() : property.PropertyType.GetGenericArguments()[0];
+                IList listVal = isArray ? new ArrayList() : property.PropertyType.Assembly.CreateInstance(property.PropertyType.FullName, false) as IList;
                 if (listVal == null) throw new SOAException("反序列化失败[创建List<T>失败]");
                 if (CheckType(itemTypeInfo) == "custom")
                 {
@@ -310,28 +312,27 @@ namespace Ant.SOA.Core.Utility
                         {
                             var subXmlNode = item.SelectSingleNode(subProperty.Name);
                             var subValue = ToObject(subXmlNode, subProperty);
-                            if (subValue != null)
+                            if (subValue != null && subProperty.CanWrite)
                                 subProperty.SetValue(itemValue, Convertor.ConvertByType(subValue, subProperty.PropertyType), null);
                         }
 
                         listVal.Add(itemValue);
                     }
-                    return listVal;
+                    return isArray ? ((ArrayList)listVal).ToArray(itemTypeInfo) : listVal;
                 }
                 else
                 {
                     XmlNodeList nodes = node.SelectNodes(itemTypeInfo.Name);
 
-                    // With no matching elements this branch gives an empty string instead of a
-                    // list, unlike the custom branch, which gives null.
-                    if (nodes == null || nodes.Count == 0) return "";
+                    // With no matching elements this branch gives null, like the custom branch.
+                    if (nodes == null || nodes.Count == 0) return null;
 
                     foreach (XmlNode item in nodes)
                     {
                         string val = item.InnerText.Trim();
                         listVal.Add(Convertor.ConvertByType(val, itemTypeInfo));
                     }
-                    return listVal;
+                    return isArray ? ((ArrayList)listVal).ToArray(itemTypeInfo) : listVal;
                 }
             }
             catch (Exception ex)
@@ -353,6 +354,9 @@ namespace Ant.SOA.Core.Utility
             if (type.IsEnum) return "enum";
 
             if (type.IsValueType) return "valuetype";
+
+            // Arrays, such as string[], are lists of their items.
+            if (type.IsArray) return "list";
 
             if (IsSystemType(typeFullName))
             {
@@ -386,8 +390,9 @@ namespace Ant.SOA.Core.Utility
         {
             try
             {
-                // A null value leaves the property unchanged and is not written as null.
-                if (obj == null || property == null || val == null) return;
+                // A null value leaves the property unchanged and is not written as null; a
+                // property without a setter is left as it is.
+                if (obj == null || property == null || val == null || !property.CanWrite) return;
 
                 switch (CheckType(property.PropertyType).ToLower())
                 {

@@ -23,8 +23,8 @@ namespace Ant.SOA.Core.Utility
             // "a=1&b=&c=2" gives a and c only.
             Regex regIndex = new Regex(@"(^|&)?(\w+)=([^&]+)(&|$)?", RegexOptions.Compiled);
             MatchCollection matchRey = regIndex.Matches(param);
-            // Keys are lowercased, and a key that appears twice makes ToDictionary throw.
-            var dic = matchRey.Cast<Match>().ToDictionary(m => m.Result("$2").ToLower(), m => m.Result("$3"));
+            // Keys are lowercased; of a key that appears twice, the last value is kept.
+            var dic = matchRey.Cast<Match>().GroupBy(m => m.Result("$2").ToLower()).ToDictionary(g => g.Key, g => g.Last().Result("$3"));
 
             return dic;
         }

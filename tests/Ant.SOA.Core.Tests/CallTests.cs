@@ -16,6 +16,10 @@ namespace Ant.SOA.Interface.Offline.Entities
     [DataContract]
     public class PingRequest : BaseRequestEntity
     {
+        /// <summary>
+        /// Not sent: a back reference, as from a child entity to its parent.
+        /// </summary>
+        public PingRequest Parent { get; set; }
     }
 }
 
@@ -60,8 +64,10 @@ namespace Ant.SOA.Tests
             Assert.Equal("0000", typed.Header.RspCode);
             Assert.Equal("Hello, Ant!", typed.Body.Message);
             Assert.Null(typed.Body.Remark);
+            Assert.Contains(typed.TransacationID.ToString(), _joined.Esb.WaitFor("monitorlog", typed.Header.ReqUID.ToString()));
 
             var plain = SOAHttpHelper.GetResponse(new AddRequest { A = 4, B = 4 }, new RequestHeaderEntity("Add"));
+            Assert.Equal(8, ((dynamic)plain.GetDynamicBody()).Sum);
             Assert.Equal(8, plain.GetBody<AddResponse>().Sum);
         }
 
@@ -85,7 +91,10 @@ namespace Ant.SOA.Tests
             // Raised inside this library, which is flagged as the caller's assembly (3 = Caller).
             Assert.Contains("\"extp\":3", _joined.Esb.WaitFor("monitorlog", "\"rc\":\"1003\""));
 
-            var offline = SOAHttpHelper.GetResponse(new Interface.Offline.Entities.PingRequest(), new RequestHeaderEntity("Ping"));
+            // The rules are checked once on an entity that refers back to itself.
+            var ping = new Interface.Offline.Entities.PingRequest();
+            ping.Parent = ping;
+            var offline = SOAHttpHelper.GetResponse(ping, new RequestHeaderEntity("Ping"));
             Assert.Equal("3001", offline.Header.RspCode);
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.Threading;
+using System.Xml;
 using Ant.SOA.Core.Entities;
 using Ant.SOA.Core.Utility;
 using Ant.SOA.Core.Utility.Serialization;
@@ -16,6 +17,7 @@ namespace Ant.SOA.Tests
         {
             var param = "A=1&b=&Name=蚂 蚁".GetParamDictionary();
             Assert.Equal(new Dictionary<string, string> { { "a", "1" }, { "name", "蚂 蚁" } }, param);
+            Assert.Equal("2", "a=1&A=2".GetParamDictionary()["a"]);
         }
 
         [Fact]
@@ -31,6 +33,29 @@ namespace Ant.SOA.Tests
                 Assert.Equal(log.LogPriority, back.LogPriority);
             }
             Assert.Equal("", SerializerFactory.ToSerialize(null));
+        }
+
+        public class Note : BaseResponseEntity
+        {
+            public string Text { get; set; }
+            public string[] Names { get; set; }
+            public List<string> Items { get; set; }
+            public int Length { get { return Text.Length; } }
+        }
+
+        [Fact]
+        public void LegacyXmlRoundTripsAResponseEntity()
+        {
+            var note = new Note { Text = "a]]>b<c", Names = new[] { "x", "y" }, Items = new List<string> { "p", null } };
+            var xml = new XmlDocument();
+#pragma warning disable 618
+            xml.LoadXml(note.ToXml());
+            var back = new Note();
+            back.SetEntity(xml.DocumentElement);
+#pragma warning restore 618
+            Assert.Equal(note.Text, back.Text);
+            Assert.Equal(note.Names, back.Names);
+            Assert.Equal(new List<string> { "p" }, back.Items);
         }
 
         [Fact]

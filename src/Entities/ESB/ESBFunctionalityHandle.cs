@@ -229,9 +229,9 @@ namespace Ant.SOA.Core.Entities.ESB
                 }
             }
             //内部的异常
-            if (!string.IsNullOrWhiteSpace(responseEntity.Header.RspExceptionMessage))
+            if (!string.IsNullOrWhiteSpace(responseEntity.Header.RspInnerExceptionMessage))
             {
-                logEntity.InnerException = responseEntity.Header.RspExceptionMessage;
+                logEntity.InnerException = responseEntity.Header.RspInnerExceptionMessage;
                 if (logEntity.InnerException.Length > 512)
                 {
                     logEntity.InnerException = logEntity.InnerException.Substring(0, 500);

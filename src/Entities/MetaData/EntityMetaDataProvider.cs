@@ -10,21 +10,24 @@ namespace Ant.SOA.Core.Entities.MetaData
 {
     internal class EntityMetaDataProvider
     {
-        public static EntityMetaData CreateMetaData(object obj, Type objType = null, string name = "")
+        public static EntityMetaData CreateMetaData(object obj, Type objType = null, string name = "", List<object> walking = null)
         {
             if (obj == null) { return InitDefaultMetaData(objType, name); }
 
             EntityMetaData data = InitMetaData(obj, name, objType);
 
-            if (!TypeHelper.IsComplex(data.EntityType)) return data;
+            // An object already being walked, reached again through a back reference, keeps its
+            // own metadata without its members.
+            if (!TypeHelper.IsComplex(data.EntityType) || walking != null && walking.Exists(o => ReferenceEquals(o, obj))) return data;
+            walking = new List<object>(walking ?? new List<object>()) { obj };
 
             if (TypeHelper.IsList(data.EntityType))
             {
-                SetListMetaData(obj, ref data);
+                SetListMetaData(obj, ref data, walking);
             }
             else if (TypeHelper.IsCustomer(data.EntityType))
             {
-                SetCustomerMetaData(obj, ref data);
+                SetCustomerMetaData(obj, ref data, walking);
             }
 
             return data;
@@ -45,7 +48,7 @@ namespace Ant.SOA.Core.Entities.MetaData
         /// </summary>
         /// <param name="obj">必须为IEnumerable</param>
         /// <param name="data">元数据</param>
-        private static void SetListMetaData(object obj, ref EntityMetaData data)
+        private static void SetListMetaData(object obj, ref EntityMetaData data, List<object> walking)
         {
             var innerType = data.EntityType.GetGenericArguments()[0];
 
@@ -53,12 +56,12 @@ namespace Ant.SOA.Core.Entities.MetaData
             if (TypeHelper.IsComplex(innerType) && TypeHelper.IsCustomer(innerType))
             {
                 string typeName = string.Format("{0}(List[{1}])", metaName,innerType.Name);
-                var ls = (from object o in ((IEnumerable)obj) select CreateMetaData(o, innerType,typeName)).Where(itemData => itemData != null).ToList();
+                var ls = (from object o in ((IEnumerable)obj) select CreateMetaData(o, innerType,typeName, walking)).Where(itemData => itemData != null).ToList();
                 data.GernericArgumentData = new List<EntityMetaData>(ls);
             }
         }
 
-        private static void SetCustomerMetaData(object obj, ref EntityMetaData data)
+        private static void SetCustomerMetaData(object obj, ref EntityMetaData data, List<object> walking)
         {
             data.AddtionalData = new List<EntityMetaData>();
             var properties = data.EntityType.GetProperties();
@@ -68,7 +71,7 @@ namespace Ant.SOA.Core.Entities.MetaData
             {
                 object val = info.GetValue(obj, null);
                 string item = ScrapeName(data.MetaName,info.Name);
-                var itemData=CreateMetaData(val, info.PropertyType,item);
+                var itemData=CreateMetaData(val, info.PropertyType,item, walking);
 
                 if (itemData == null) continue;
 

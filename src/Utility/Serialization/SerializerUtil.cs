@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 using Ant.SOA.Core.Attributes;
 using Ant.SOA.Core.Exceptions;
@@ -17,14 +18,16 @@ namespace Ant.SOA.Core.Utility.Serialization {
         /// 检验实体的数据合法性
         /// </summary>
         /// <param name="entity"></param>
-        public static void CheckEntityAttr(this object entity) {
+        public static void CheckEntityAttr(this object entity, List<object> walking = null) {
             // Walks every public property recursively. A broken field rule throws SOAException
-            // with C1003; an unsupported type or a bad pattern throws with C4000.
-            if (entity == null)
+            // with C1003; an unsupported type or a bad pattern throws with C4000. An object already
+            // being walked, reached again through a back reference, is not walked twice.
+            if (entity == null || walking != null && walking.Exists(o => ReferenceEquals(o, entity)))
                 return;
+            walking = new List<object>(walking ?? new List<object>()) { entity };
             var type = entity.GetType();
             foreach (PropertyInfo info in type.GetProperties()) {
-                CheckAttrByType(info, info.GetValue(entity, null));
+                CheckAttrByType(info, info.GetValue(entity, null), walking);
             }
         }
 
@@ -33,15 +36,15 @@ namespace Ant.SOA.Core.Utility.Serialization {
         /// </summary>
         /// <param name="info"></param>
         /// <param name="obj"></param>
-        private static void CheckAttrByType(PropertyInfo info, object obj) {
+        private static void CheckAttrByType(PropertyInfo info, object obj, List<object> walking) {
             switch (CheckType(info.PropertyType)) {
                 case SerializeType.Custom:
                     // 检验实体
-                    CheckEntityAttr(obj);
+                    CheckEntityAttr(obj, walking);
                     break;
                 case SerializeType.List:
                     // 检验集合
-                    if (CheckListAttr(obj, info))
+                    if (CheckListAttr(obj, info, walking))
                         return;
                     break;
                 case SerializeType.String:
@@ -130,7 +133,7 @@ namespace Ant.SOA.Core.Utility.Serialization {
         /// 检验集合的特性
         /// </summary>
         /// <param name="info"></param>
-        private static bool CheckListAttr(object obj, PropertyInfo info) {
+        private static bool CheckListAttr(object obj, PropertyInfo info, List<object> walking) {
             if (obj == null)
                 return true;
             // Only generic collections whose item type classifies as Custom have their items
@@ -141,7 +144,7 @@ namespace Ant.SOA.Core.Utility.Serialization {
                     return true;
 
                 foreach (var item in (IEnumerable)obj) {
-                    CheckEntityAttr(item);
+                    CheckEntityAttr(item, walking);
                 }
             }
             return false;
@@ -154,12 +157,14 @@ namespace Ant.SOA.Core.Utility.Serialization {
         /// UnSaveLog members are set to null on the passed object itself, so the caller's instance
         /// loses those values.
         /// </summary>
-        public static void FilterEntity(this object entity) {
-            if (entity == null)
+        public static void FilterEntity(this object entity, List<object> walking = null) {
+            // As in CheckEntityAttr, a back reference is not walked twice.
+            if (entity == null || walking != null && walking.Exists(o => ReferenceEquals(o, entity)))
                 return;
+            walking = new List<object>(walking ?? new List<object>()) { entity };
             var type = entity.GetType();
             foreach (PropertyInfo info in type.GetProperties()) {
-                FilterEntityByType(info, info.GetValue(entity, null), entity);
+                FilterEntityByType(info, info.GetValue(entity, null), entity, walking);
             }
         }
 
@@ -168,7 +173,7 @@ namespace Ant.SOA.Core.Utility.Serialization {
         /// </summary>
         /// <param name="info"></param>
         /// <param name="objVal"></param>
-        private static void FilterEntityByType(PropertyInfo info, object objVal, object belongsObj) {
+        private static void FilterEntityByType(PropertyInfo info, object objVal, object belongsObj, List<object> walking) {
             switch (CheckType(info.PropertyType)) {
                 case SerializeType.Custom:
                     var attrs = info.GetCustomAttributes(typeof(SOAField), false);
@@ -185,11 +190,11 @@ namespace Ant.SOA.Core.Utility.Serialization {
                     }
                     // Without UnSaveLog, the nested object is filtered by its own members'
                     // attributes.
-                    FilterEntity(objVal);
+                    FilterEntity(objVal, walking);
                     break;
                 case SerializeType.List:
                     // 过滤集合
-                    if (FilterEntityList(objVal, info, belongsObj))
+                    if (FilterEntityList(objVal, info, belongsObj, walking))
                         return;
                     break;
                 case SerializeType.String:
@@ -255,7 +260,7 @@ namespace Ant.SOA.Core.Utility.Serialization {
         /// 过滤集合中未序列化的字段
         /// </summary>
         /// <param name="info"></param>
-        private static bool FilterEntityList(object obj, PropertyInfo info, object belongsObj) {
+        private static bool FilterEntityList(object obj, PropertyInfo info, object belongsObj, List<object> walking) {
             if (obj == null)
                 return true;
             var attrs = info.GetCustomAttributes(typeof(SOAField), false);
@@ -276,7 +281,7 @@ namespace Ant.SOA.Core.Utility.Serialization {
                     return true;
 
                 foreach (var item in (IEnumerable)obj) {
-                    FilterEntity(item);
+                    FilterEntity(item, walking);
                 }
             }
             return false;
@@ -318,6 +323,10 @@ namespace Ant.SOA.Core.Utility.Serialization {
                 return SerializeType.Other;
 
             name = name.ToLower();
+
+            // A type outside System that is no collection is an entity, whatever its name contains.
+            if (!name.StartsWith("system", false, System.Globalization.CultureInfo.CurrentCulture) && !typeof(IEnumerable).IsAssignableFrom(type))
+                return SerializeType.Custom;
 
             // The tests match substrings of the lowercased full name, so their order decides the
             // result. List<string> is System.Collections.Generic.List`1[[System.String, ...]] and
