@@ -89,7 +89,9 @@ namespace Ant.SOA.Tests
                 esb.Start();
                 var load = new Thread(() => SOAConfigurator.Configurate(new FileInfo(path)));
                 load.Start();
-                var lookup = esb.GetContext();
+                var pending = esb.BeginGetContext(null, null);
+                if (!pending.AsyncWaitHandle.WaitOne(15000)) return "no lookup";
+                var lookup = esb.EndGetContext(pending);
                 new Thread(() =>
                 {
                     Thread.Sleep(2000);
