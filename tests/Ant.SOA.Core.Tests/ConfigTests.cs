@@ -73,10 +73,7 @@ namespace Ant.SOA.Tests
                 if (esb != null) Joined.Wait(() => keys.All(key => esb.Lines("monitorlog").Any(line => line.Contains(key))));
                 return string.Join(",", codes.Distinct());
             }
-        }
 
-        public class LoadProbe : MarshalByRefObject
-        {
             /// <summary>
             /// Loads the file on another thread and calls Add while the load waits for the interface
             /// URLs from the ESB at esbPrefix, which answers that one lookup two seconds late and stops.
@@ -122,27 +119,22 @@ namespace Ant.SOA.Tests
                 var path = Path.GetTempFileName();
                 var esbPrefix = string.Format("http://127.0.0.1:{0}/", Joined.FreePort());
                 File.WriteAllText(path, _joined.Config(esbPrefix: esbPrefix));
-                var domain = AppDomain.CreateDomain("loading", null, AppDomain.CurrentDomain.SetupInformation);
-                try
-                {
-                    var probe = (LoadProbe)domain.CreateInstanceAndUnwrap(typeof(LoadProbe).Assembly.FullName, typeof(LoadProbe).FullName);
-                    Assert.Equal("0000", probe.CallWhileLoading(path, esbPrefix, _joined.DemoUrl));
-                }
-                finally
-                {
-                    AppDomain.Unload(domain);
-                    File.Delete(path);
-                }
+                Assert.Equal("0000", InNewDomain(probe => probe.CallWhileLoading(path, esbPrefix, _joined.DemoUrl)));
+                File.Delete(path);
             }
         }
 
         internal static string LoadInNewDomain(string path, Recorder esb = null, params string[] keys)
         {
+            return InNewDomain(probe => probe.Load(path, keys.Length == 0 ? new[] { "Nope" } : keys, esb));
+        }
+
+        private static string InNewDomain(Func<ConfigProbe, string> run)
+        {
             var domain = AppDomain.CreateDomain("config", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                var probe = (ConfigProbe)domain.CreateInstanceAndUnwrap(typeof(ConfigProbe).Assembly.FullName, typeof(ConfigProbe).FullName);
-                return probe.Load(path, keys.Length == 0 ? new[] { "Nope" } : keys, esb);
+                return run((ConfigProbe)domain.CreateInstanceAndUnwrap(typeof(ConfigProbe).Assembly.FullName, typeof(ConfigProbe).FullName));
             }
             finally
             {
