@@ -165,15 +165,15 @@ namespace Ant.SOA.Core.Config
                 if (configFile == null) configFile = new FileInfo(ConfigPathDefault);
                 if (!configFile.Exists) throw new SOAException(Enums.ResponseCode.ConfigError.C7000, "未读取到配置文件");
 
-                string configontent;
+                string configContent;
                 using (var reader = configFile.OpenText())
                 {
-                    configontent = reader.ReadToEnd();
+                    configContent = reader.ReadToEnd();
                 }
-                if (String.IsNullOrWhiteSpace(configontent)) throw new SOAException(Enums.ResponseCode.ConfigError.C7000, "配置文件内容为空");
+                if (String.IsNullOrWhiteSpace(configContent)) throw new SOAException(Enums.ResponseCode.ConfigError.C7000, "配置文件内容为空");
                 // Parsing runs once now, then again through the file listener on each change, with
                 // ReadConfig as the callback.
-                ReadConfig(configontent);
+                ReadConfig(configContent);
                 FileListener.CreateListener(configFile, content => { lock (SyncRoot) ReadConfig(content); });
             }
             catch (Exception ex)

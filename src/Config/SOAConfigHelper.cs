@@ -49,11 +49,11 @@ namespace Ant.SOA.Core.Config
 
         #region xml操作方法
 
-        public static T GetConfigNodeValue<T>(this XmlNode partentNode, string nodeName, T defaultT = default(T))
+        public static T GetConfigNodeValue<T>(this XmlNode parentNode, string nodeName, T defaultT = default(T))
         {
-            if (partentNode == null || string.IsNullOrWhiteSpace(nodeName)) return defaultT;
+            if (parentNode == null || string.IsNullOrWhiteSpace(nodeName)) return defaultT;
 
-            XmlNode node = partentNode.SelectSingleNode(nodeName);
+            XmlNode node = parentNode.SelectSingleNode(nodeName);
             if (node != null && !string.IsNullOrWhiteSpace(node.InnerText))
             {
                 return Convertor.ConvertType<T>(node.InnerText.Trim());

@@ -18,7 +18,7 @@ namespace Ant.SOA.Core.Entities
     {
         internal SOAResponseEntity()
         {
-            // Both times start equal; ResponseTime changes only through SetReponseTime.
+            // Both times start equal; ResponseTime changes only through SetResponseTime.
             RequestTime = ResponseTime = DateTime.Now;
             TransacationID = Ant.SOA.Core.Utility.IdentityGenerator.NewSequentialGuid();
         }
@@ -192,7 +192,7 @@ namespace Ant.SOA.Core.Entities
             protected set;
         }
 
-        internal void SetReponseTime()
+        internal void SetResponseTime()
         {
             ResponseTime = DateTime.Now;
         }
@@ -210,7 +210,7 @@ namespace Ant.SOA.Core.Entities
             // BodyType takes precedence over the runtime type when looking up the SOAEntity
             // attribute.
             var type = this.BodyType ?? obj.GetType();
-            var entityConfig = HandlerUtility.GetCustomerAttr<SOAEntity>(type);
+            var entityConfig = HandlerUtility.GetCustomAttr<SOAEntity>(type);
             // Only entities marked Encodable are decoded; the filter decodes the object in place.
             if (entityConfig != null && entityConfig.Encodable == true)
             {

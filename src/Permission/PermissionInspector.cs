@@ -70,12 +70,12 @@ namespace Ant.SOA.Core.Permission
 
         private void RefreshCacheFile()
         {
-            Action action = new Action(AsyncRefresuCacheFile);
+            Action action = new Action(AsyncRefreshCacheFile);
             IAsyncResult result = action.BeginInvoke(null, null);
             action.EndInvoke(result);
         }
 
-        private void AsyncRefresuCacheFile()
+        private void AsyncRefreshCacheFile()
         {
             try
             {

@@ -39,7 +39,7 @@ namespace Ant.SOA.Core.Respond
 
         private void EncodeEntity()
         {
-            var attr = HandlerUtility.GetCustomerAttr<SOAEntity>(_entity.GetType());
+            var attr = HandlerUtility.GetCustomAttr<SOAEntity>(_entity.GetType());
             if (attr != null && attr.Encodable)
             {
                 _filter = new SOAFieldsFilter(_entity);

@@ -16,7 +16,7 @@ namespace Ant.SOA.Core.Respond
 
         private Type GetBusinessClass()
         {
-            var attr = HandlerUtility.GetCustomerAttr<SOABusiness>(HandlerType);
+            var attr = HandlerUtility.GetCustomAttr<SOABusiness>(HandlerType);
             Assert.SOADebugger.AssertIsNotNull(attr, new Exceptions.SOAException("未声明SOABusiness"));
             Assert.SOADebugger.AssertIsNotNull(attr.ClassType, new Exceptions.SOAException("声明SOABusiness未给ClassType赋值"));
             return attr.ClassType;

@@ -15,7 +15,7 @@ namespace Ant.SOA.Core.Utility
         /// </summary>
         /// <typeparam name="T">指定的属性类型</typeparam>
         /// <param name="type">指定类型</param>
-        internal static T GetCustomerAttr<T>(Type type) where T : Attribute
+        internal static T GetCustomAttr<T>(Type type) where T : Attribute
         {
 
             if (type == null) return null;

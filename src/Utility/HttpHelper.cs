@@ -17,7 +17,7 @@ namespace Ant.SOA.Core.Utility
         /// header names.
         /// </summary>
         private const string RequestTrackAppIdKey = "tcrt_appid";
-        private const string RequestTrackTrancationKey = "tcrt_tranid";
+        private const string RequestTrackTransactionKey = "tcrt_tranid";
         /// <summary>
         /// 以Post方式请求指定Url,并获得响应内容
         /// </summary>
@@ -46,7 +46,7 @@ namespace Ant.SOA.Core.Utility
 
             // Headers must be set before GetRequestStream; changing them after the stream is
             // opened throws.
-            AddRequestTrackToRequestheader(w);
+            AddRequestTrackToRequestHeader(w);
 
             using (var stream = w.GetRequestStream())
             {
@@ -94,7 +94,7 @@ namespace Ant.SOA.Core.Utility
         /// <summary>
         /// 把调用链的跟踪信息（如请求的应用、交易）加入到Soa请求的Http头信息中
         /// </summary>
-        private static void AddRequestTrackToRequestheader(HttpWebRequest httpWebRequest)
+        private static void AddRequestTrackToRequestHeader(HttpWebRequest httpWebRequest)
         {
             // Tracking is best effort; any failure is only written to Debug output so the request
             // still goes out.
@@ -112,15 +112,15 @@ namespace Ant.SOA.Core.Utility
                 }
 
                 // set tran id;
-                var objTmsTranId = context.Items[RequestTrackTrancationKey];
+                var objTmsTranId = context.Items[RequestTrackTransactionKey];
                 if (objTmsTranId != null && objTmsTranId.ToString().Trim().Length > 0)
                 {
-                    httpWebRequest.Headers.Add(RequestTrackTrancationKey, objTmsTranId.ToString().Trim());
+                    httpWebRequest.Headers.Add(RequestTrackTransactionKey, objTmsTranId.ToString().Trim());
                 }
             }
             catch(Exception e)
             {
-                Debug.WriteLine("soa AddRequestTrackToRequestheader error:"+e);
+                Debug.WriteLine("soa AddRequestTrackToRequestHeader error:"+e);
             }
         }
     }

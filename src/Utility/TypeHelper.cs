@@ -80,7 +80,7 @@ namespace Ant.SOA.Core.Utility
         /// </summary>
         /// <param name="type"></param>
         /// <returns></returns>
-        public static bool IsCustomer(this Type type)
+        public static bool IsCustom(this Type type)
         {
             // A type with a null FullName, such as a generic parameter, throws here.
             return !type.FullName.StartsWith("system.", StringComparison.OrdinalIgnoreCase);

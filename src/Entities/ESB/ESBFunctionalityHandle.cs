@@ -34,12 +34,12 @@ namespace Ant.SOA.Core.Entities.ESB
         /// <summary>
         /// Timeout for each log post: 5000 ms, which is 5 seconds.
         /// </summary>
-        private const int ESBRequestTimeoutMillseconds = 5000;
+        private const int ESBRequestTimeoutMilliseconds = 5000;
 
         /// <summary>
         /// Bus status is fetched again only after 5 minutes have passed since the last fetch.
         /// </summary>
-        private const int CheckESBStatusProid = 5;//检查ESB是否可用的频率
+        private const int CheckESBStatusPeriod = 5;//检查ESB是否可用的频率
 
         /// <summary>
         /// Set after any failed log post; cleared once DisableMinutes have elapsed from
@@ -257,7 +257,7 @@ namespace Ant.SOA.Core.Entities.ESB
                     return;
                 }
                 var sendData = (log is LogServerDataEntity ? ESBActionType.logSrv.ToString() : "") + SerializerFactory.ToSerialize(log, SerializerType.JSON);
-                HttpHelper.GetResponse(LOGURL, sendData, ESBRequestTimeoutMillseconds);
+                HttpHelper.GetResponse(LOGURL, sendData, ESBRequestTimeoutMilliseconds);
             }
             catch (Exception)
             {
@@ -452,8 +452,8 @@ namespace Ant.SOA.Core.Entities.ESB
         {
 
             // CompareTo less than 1 means the deadline is at or before now, so status is fetched
-            // when CheckESBStatusProid minutes have passed.
-            if (_lastCheckESBStatusTime.AddMinutes(CheckESBStatusProid).CompareTo(DateTime.Now) < 1)
+            // when CheckESBStatusPeriod minutes have passed.
+            if (_lastCheckESBStatusTime.AddMinutes(CheckESBStatusPeriod).CompareTo(DateTime.Now) < 1)
             {
                 _esbStatus = GetESBStatus();
                 _lastCheckESBStatusTime = DateTime.Now;

@@ -19,22 +19,22 @@ namespace Ant.SOA.Core.Entities.Filters
 
         public void Check()
         {
-            ExcuteMetaDataActions(MetaData, SingleMetaCheck);
+            ExecuteMetaDataActions(MetaData, SingleMetaCheck);
         }
 
         public void Filter()
         {
-            ExcuteMetaDataActions(MetaData, SingleMetaFilter);
+            ExecuteMetaDataActions(MetaData, SingleMetaFilter);
         }
 
         public void Encode()
         {
-            ExcuteMetaDataActions(MetaData,SingleMetaEncode);
+            ExecuteMetaDataActions(MetaData,SingleMetaEncode);
         }
 
         public void Decode()
         {
-            ExcuteMetaDataActions(MetaData, SingleMetaDecode);
+            ExecuteMetaDataActions(MetaData, SingleMetaDecode);
         }
 
 
@@ -44,19 +44,19 @@ namespace Ant.SOA.Core.Entities.Filters
 
             foreach (var itemData in list)
             {
-                ExcuteMetaDataActions(itemData,action);
+                ExecuteMetaDataActions(itemData,action);
             }
         }
 
         ///<summary>
         /// 执行针对特定SOA自定义属性的动作
         /// </summary>
-        private static void ExcuteMetaDataActions(EntityMetaData data,Action<EntityMetaData> action)
+        private static void ExecuteMetaDataActions(EntityMetaData data,Action<EntityMetaData> action)
         {//先执行当前实体的SOA自定属性
             action(data);
             
-            ListMetas(data.AddtionalData, action);
-            ListMetas(data.GernericArgumentData,action);
+            ListMetas(data.AdditionalData, action);
+            ListMetas(data.GenericArgumentData,action);
         }
 
         private static void SingleMetaCheck(EntityMetaData metaData)

@@ -12,8 +12,8 @@ namespace Ant.SOA.Core.Entities.MetaData
         public object Entity { get; set; }
         public Type EntityType { get; set; }
         public SOAField FieldAttr { get; set; }
-        public List<EntityMetaData> AddtionalData { get; set; }
-        public List<EntityMetaData> GernericArgumentData { get; set; }
+        public List<EntityMetaData> AdditionalData { get; set; }
+        public List<EntityMetaData> GenericArgumentData { get; set; }
         public string MetaName { get; set; }
         public PropertyInfo MetaProperty { get; set; }
         public object FatherObj { get; set; }

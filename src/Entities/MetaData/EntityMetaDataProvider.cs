@@ -25,9 +25,9 @@ namespace Ant.SOA.Core.Entities.MetaData
             {
                 SetListMetaData(obj, ref data, walking);
             }
-            else if (TypeHelper.IsCustomer(data.EntityType))
+            else if (TypeHelper.IsCustom(data.EntityType))
             {
-                SetCustomerMetaData(obj, ref data, walking);
+                SetCustomMetaData(obj, ref data, walking);
             }
 
             return data;
@@ -44,7 +44,7 @@ namespace Ant.SOA.Core.Entities.MetaData
         }
         ///<summary>
         /// 初始化泛型参数列表的IEnumable的元数据
-        /// 1. 使用GernericArgumentData更符合这个元数据所属属性的意义
+        /// 1. 使用GenericArgumentData更符合这个元数据所属属性的意义
         /// </summary>
         /// <param name="obj">必须为IEnumerable</param>
         /// <param name="data">元数据</param>
@@ -53,17 +53,17 @@ namespace Ant.SOA.Core.Entities.MetaData
             var innerType = data.EntityType.GetGenericArguments()[0];
 
             string metaName = data.MetaName;
-            if (TypeHelper.IsComplex(innerType) && TypeHelper.IsCustomer(innerType))
+            if (TypeHelper.IsComplex(innerType) && TypeHelper.IsCustom(innerType))
             {
                 string typeName = string.Format("{0}(List[{1}])", metaName,innerType.Name);
                 var ls = (from object o in ((IEnumerable)obj) select CreateMetaData(o, innerType,typeName, walking)).Where(itemData => itemData != null).ToList();
-                data.GernericArgumentData = new List<EntityMetaData>(ls);
+                data.GenericArgumentData = new List<EntityMetaData>(ls);
             }
         }
 
-        private static void SetCustomerMetaData(object obj, ref EntityMetaData data, List<object> walking)
+        private static void SetCustomMetaData(object obj, ref EntityMetaData data, List<object> walking)
         {
-            data.AddtionalData = new List<EntityMetaData>();
+            data.AdditionalData = new List<EntityMetaData>();
             var properties = data.EntityType.GetProperties();
             if (properties.Length <= 0) return;
 
@@ -87,7 +87,7 @@ namespace Ant.SOA.Core.Entities.MetaData
                     }
                 }
 
-                data.AddtionalData.Add(itemData);
+                data.AdditionalData.Add(itemData);
             }
         }
 

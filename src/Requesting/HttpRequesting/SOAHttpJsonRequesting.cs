@@ -20,7 +20,7 @@ namespace Ant.SOA.Core.Requesting.HttpRequesting
         {
             var response = new SOAResponseEntity{RequestUrl = RequestingUrl};
             var rs = HttpHelper.GetResponse(RequestingUrl, RequestingData, RequestingTimeout);
-            response.SetReponseTime();
+            response.SetResponseTime();
             if (string.IsNullOrWhiteSpace(rs))
                 throw new SOAException(ResponseCode.DataError.C2000, "返回数据为空");
             // The reply is split on "#antsoa#": one part is a header only, two parts are a header

@@ -16,7 +16,7 @@ namespace Ant.SOA.Core.Requesting.SOARequesterImpl
         private readonly ISOAHttpRequesting _soaRequesting;
         private readonly RequestHeaderEntity _requestHeader;
         private readonly IRequestEntity _requestEntity;
-        private readonly Type _resonseEntityType;
+        private readonly Type _responseEntityType;
         private readonly MonitorLogEntity _monitorLog;
         /// <summary>
         /// 创建SOARequester实例
@@ -28,7 +28,7 @@ namespace Ant.SOA.Core.Requesting.SOARequesterImpl
         {
             _monitorLog = log;
             _requestEntity = requestEntity;
-            _resonseEntityType = responseEntityType;
+            _responseEntityType = responseEntityType;
             _requestHeader = new RequestHeaderEntity(methodConfig.MethodName, methodConfig.MethodVersion)
             {
                 RequestTimeout = methodConfig.Timeout,
@@ -50,8 +50,8 @@ namespace Ant.SOA.Core.Requesting.SOARequesterImpl
         {
             _requestEntity = requestEntity;
             _requestHeader = header;
-            _resonseEntityType = responseEntityType;
-            _requestHeader.ResponseEntityType =_resonseEntityType;
+            _responseEntityType = responseEntityType;
+            _requestHeader.ResponseEntityType =_responseEntityType;
             _soaRequesting = SOARequestingFactory.GetRequesting(requestEntity, _requestHeader);
             _monitorLog = new MonitorLogEntity(requestEntity, header);
             SOAConfigHelper.CheckEsbUrlConfig("接入端");
@@ -65,7 +65,7 @@ namespace Ant.SOA.Core.Requesting.SOARequesterImpl
         {
             // Replaced on both paths below; this initial value is never the one returned.
             ISOAResponseEntity responseEntity = new SOAResponseEntity();
-            responseEntity.BodyType = _resonseEntityType;
+            responseEntity.BodyType = _responseEntityType;
             DateTime start = System.DateTime.Now;
             try
             {

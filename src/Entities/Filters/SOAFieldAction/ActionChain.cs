@@ -63,20 +63,20 @@ namespace Ant.SOA.Core.Entities.Filters.SOAFieldAction
         }
         public void Check(EntityMetaData meta)
         {
-            ExcuteList(meta, _checkActionList);
+            ExecuteList(meta, _checkActionList);
         }
 
         public void Filter(EntityMetaData meta)
         {
-            ExcuteList(meta, _filterActionList);
+            ExecuteList(meta, _filterActionList);
         }
 
         public void Encode(EntityMetaData meta)
         {
             // Encode and Decode run a single action directly, so they skip the null checks in
-            // ExcuteList.
+            // ExecuteList.
             var encodeAction = new Base64EncodeAction();
-            encodeAction.Excute(meta);
+            encodeAction.Execute(meta);
         }
 
         /// <summary>
@@ -86,21 +86,21 @@ namespace Ant.SOA.Core.Entities.Filters.SOAFieldAction
         public void Decode(EntityMetaData meta)
         {
             var decodeAction = new Base64DecodeAction();
-            decodeAction.Excute(meta);
+            decodeAction.Execute(meta);
         }
         /// <summary>
         /// 执行一个Action列表
         /// </summary>
         /// <param name="meta"></param>
         /// <param name="actionList"></param>
-        private void ExcuteList(EntityMetaData meta, IEnumerable<ISOAFieldAction> actionList)
+        private void ExecuteList(EntityMetaData meta, IEnumerable<ISOAFieldAction> actionList)
         {
             // A null metadata or one without a field attribute is left untouched.
             if (meta == null) return;
             if (meta.FieldAttr == null) return;
             foreach (var action in actionList)
             {
-                action.Excute(meta);
+                action.Execute(meta);
             }
         }
     }

@@ -8,7 +8,7 @@ namespace Ant.SOA.Core.Entities.Filters.SOAFieldAction
     /// </summary>
     internal class Base64EncodeAction : ISOAFieldAction
     {
-        public void Excute(EntityMetaData meta)
+        public void Execute(EntityMetaData meta)
         {
             // Only string-like simple reference values are encoded; value types and complex types
             // are skipped.

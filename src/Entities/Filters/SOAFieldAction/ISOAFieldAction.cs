@@ -7,6 +7,6 @@ namespace Ant.SOA.Core.Entities.Filters.SOAFieldAction
     /// </summary>
     internal interface ISOAFieldAction
     {
-        void Excute(EntityMetaData meta);
+        void Execute(EntityMetaData meta);
     }
 }

@@ -6,7 +6,7 @@ namespace Ant.SOA.Core.Entities.Filters.SOAFieldAction
 {
     internal class MaxLengthAction : ISOAFieldAction
     {
-        public void Excute(EntityMetaData meta)
+        public void Execute(EntityMetaData meta)
         {
             if (meta.FieldAttr.MaxLength < 1) return;
             if (meta.Entity == null) return;

@@ -8,7 +8,7 @@ namespace Ant.SOA.Core.Entities.Filters.SOAFieldAction
 {
     internal class RegexAction : ISOAFieldAction
     {
-        public void Excute(EntityMetaData meta)
+        public void Execute(EntityMetaData meta)
         {
             if (meta.Entity == null) return;
             if (string.IsNullOrWhiteSpace(meta.FieldAttr.Regex)) return;

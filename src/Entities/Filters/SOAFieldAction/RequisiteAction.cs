@@ -8,7 +8,7 @@ namespace Ant.SOA.Core.Entities.Filters.SOAFieldAction
 {
     class RequisiteAction : ISOAFieldAction
     {
-        public void Excute(EntityMetaData meta)
+        public void Execute(EntityMetaData meta)
         {
             if (!meta.FieldAttr.IsRequisite) return;
             if (meta.Entity != null) return;

@@ -5,7 +5,7 @@ namespace Ant.SOA.Core.Entities.Filters.SOAFieldAction
 {
     class UnSaveLogAction : ISOAFieldAction
     {
-        public void Excute(EntityMetaData meta)
+        public void Execute(EntityMetaData meta)
         {
             if (!meta.FieldAttr.UnSaveLog) return;
             if (meta.EntityType==null) return;
