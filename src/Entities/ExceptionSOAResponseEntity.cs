@@ -44,12 +44,12 @@ namespace Ant.SOA.Core.Entities
                     ExceptionHandle(ex);
                 }
             }
-            catch (Exception WriteLogEx)
+            catch (Exception mappingEx)
             {
-                Header = new ResponseHeaderEntity(ResponseCode.AppError.C4000, WriteLogEx.Message)
+                Header = new ResponseHeaderEntity(ResponseCode.AppError.C4000, mappingEx.Message)
                 {
                     RspException = ex.ToString(),
-                    RspInnerException = WriteLogEx.ToString()
+                    RspInnerException = mappingEx.ToString()
                 };
             }
         }

@@ -52,8 +52,8 @@ namespace Ant.SOA.Core.Entities
                 ulong version;
                 if (!ulong.TryParse(strVersion, out version))
                     throw new SOAException(ResponseCode.ConfigError.C7000, "未配置有效的协议版本");
-                string protocolversion = Enum.GetName(typeof(ProtocolVersion), version);
-                if (!string.IsNullOrWhiteSpace(protocolversion))
+                string versionName = Enum.GetName(typeof(ProtocolVersion), version);
+                if (!string.IsNullOrWhiteSpace(versionName))
                 {
                     _version = SOAConfig.Instance.ProtocolVersion;
 

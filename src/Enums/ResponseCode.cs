@@ -17,12 +17,12 @@ namespace Ant.SOA.Core.Enums
         {
             try
             {
-                string orspCode = rspCode.ToString("d");
-                while (orspCode.Length < 4)
+                string code = rspCode.ToString("d");
+                while (code.Length < 4)
                 {
-                    orspCode = String.Format("0{0}", orspCode);
+                    code = String.Format("0{0}", code);
                 }
-                return orspCode;
+                return code;
             }
             catch (Exception)
             {

@@ -32,11 +32,11 @@ namespace Ant.SOA.Core.Requesting
                 SOADebugger.Assert(SOAConfigHelper.HasIoCConfig,new SOACallerException("未读取到IOC相关配置",ResponseCode.ConfigError.C7004));
                 SOADebugger.Assert(namespaceKey, p => !string.IsNullOrWhiteSpace(p), new SOACallerException("namespaceKey不能为空",ResponseCode.ParamError.C1001));
 
-                SOAIoCConfig ioCConfig = SOAConfig.Instance.IoCConfig;
+                SOAIoCConfig iocConfig = SOAConfig.Instance.IoCConfig;
                 // Lower-casing is redundant with the case-insensitive match below; the trimming is
                 // what lets " key " match.
                 string cleanKey = namespaceKey.Trim().ToLower();
-                SOAIoCInterfaceConfig interfaceConfig = ioCConfig.InterfaceList
+                SOAIoCInterfaceConfig interfaceConfig = iocConfig.InterfaceList
                     .Find(p => p.NamespaceKey.Equals(cleanKey,StringComparison.OrdinalIgnoreCase));//查询命名空间
 
                 SOADebugger.Assert(interfaceConfig, p => p != null, new SOACallerException(string.Format("配置中未包含key值为“{0}”的命名空间", namespaceKey), ResponseCode.ConfigError.C7004));

@@ -11,7 +11,7 @@ namespace Ant.SOA.Core.Respond
         public SOABusinessInvoker(ISOARespond soaRespond)
         {
             HandlerType = soaRespond.HandlerType;
-            ResponseEntity = HandlerUtility.GetSOARequest(GetBusinessClass(), soaRespond);
+            ResponseEntity = HandlerUtility.GetSOAResponse(GetBusinessClass(), soaRespond);
         }
 
         private Type GetBusinessClass()

@@ -33,23 +33,23 @@ namespace Ant.SOA.Core.Respond
 
         private static ISOARequestEntity HandleRequest(string request)
         {//当前协议格式为#antsoa#为分隔符，将请求头转化为 当前请求头相关对象，将请求体 转化为 请求体相关对象
-            string[] arrs = Regex.Split(request, "#antsoa#", RegexOptions.IgnoreCase);
+            string[] parts = Regex.Split(request, "#antsoa#", RegexOptions.IgnoreCase);
             RequestHeaderEntity header;
             IRequestEntity entity = null;
-            switch (arrs.Length)
+            switch (parts.Length)
             {
                 case 1:
-                    header = SerializerFactory.ToObject<RequestHeaderEntity>(arrs[0], SerializerType.JSON);
+                    header = SerializerFactory.ToObject<RequestHeaderEntity>(parts[0], SerializerType.JSON);
                     break;
                 case 4:
-                    header = SerializerFactory.ToObject<RequestHeaderEntity>(arrs[0], SerializerType.JSON);
+                    header = SerializerFactory.ToObject<RequestHeaderEntity>(parts[0], SerializerType.JSON);
                     // The entity is looked up only among the loaded contract assemblies, by name.
-                    var assemblyName = new AssemblyName(arrs[2]).Name;
-                    var ass = EntityAssembly.Instance.CurrentAssemblyList.Find(p => p.GetName().Name.Equals(assemblyName, StringComparison.OrdinalIgnoreCase));
-                    var entityType = ass == null ? null : ass.GetType(arrs[1], false, false);
+                    var assemblyName = new AssemblyName(parts[2]).Name;
+                    var assembly = EntityAssembly.Instance.CurrentAssemblyList.Find(p => p.GetName().Name.Equals(assemblyName, StringComparison.OrdinalIgnoreCase));
+                    var entityType = assembly == null ? null : assembly.GetType(parts[1], false, false);
                     if (entityType == null || entityType.IsAbstract || !typeof(IRequestEntity).IsAssignableFrom(entityType))
                         throw new SOAException(ResponseCode.AppError.C4000, "初始化请求实体失败");
-                    entity = (IRequestEntity)SerializerFactory.ToObject(arrs[3], entityType, SerializerType.JSON);
+                    entity = (IRequestEntity)SerializerFactory.ToObject(parts[3], entityType, SerializerType.JSON);
                     break;
                 default:
                     throw new SOAException(ResponseCode.AppError.C4000, "请求数据无效");
@@ -61,12 +61,12 @@ namespace Ant.SOA.Core.Respond
         {
             //根据协议判断当前请求的版本，以协议作为分割区分，老版本和新版本之间独立，不能有任何依赖
             string version = request.Substring(0, 12);
-            ProtocolVersion version_enum;
-            Enum.TryParse(version, false, out version_enum);
+            ProtocolVersion protocolVersion;
+            Enum.TryParse(version, false, out protocolVersion);
             //throw ex if version is not defined (if name is not exist)
-            if (!Enum.GetNames(typeof(ProtocolVersion)).Any(p => p.Equals(version_enum.ToString(), StringComparison.OrdinalIgnoreCase)) || version_enum == ProtocolVersion.Unidentifiability) throw new SOAException(ResponseCode.ConfigError.C7003, "协议版本未识别");
+            if (!Enum.GetNames(typeof(ProtocolVersion)).Any(p => p.Equals(protocolVersion.ToString(), StringComparison.OrdinalIgnoreCase)) || protocolVersion == ProtocolVersion.Unidentifiability) throw new SOAException(ResponseCode.ConfigError.C7003, "协议版本未识别");
 
-            return version_enum;
+            return protocolVersion;
         }
     }
 }

@@ -64,20 +64,20 @@ namespace Ant.SOA.Core.Utility
         {
             // Any read failure, such as a locked or deleted file, leaves this empty string, so the
             // action must accept empty text.
-            string newfile = "";
+            string content = "";
             try
             {
                 FileInfo file = new FileInfo(path);
                 using (StreamReader reader = file.OpenText())
                 {
-                    newfile = reader.ReadToEnd();
+                    content = reader.ReadToEnd();
                 }
             }
             catch (Exception)
             {
             }
 
-            return newfile;
+            return content;
         }
     }
 }

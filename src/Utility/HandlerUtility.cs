@@ -35,14 +35,14 @@ namespace Ant.SOA.Core.Utility
         /// <summary>
         /// 获取方法的参数类型
         /// </summary>
-        internal static System.Reflection.MethodInfo GetBusinessMethodParamType(Type businessType, RequestHeaderEntity header)
+        internal static System.Reflection.MethodInfo GetBusinessMethod(Type businessType, RequestHeaderEntity header)
         {
             if (businessType == null || header == null || string.IsNullOrWhiteSpace(header.MethodName))
                 return null;
 
-            var methodTypes = businessType.GetMethods();  //反射找到方法
+            var methods = businessType.GetMethods();  //反射找到方法
             //获取方法的SOA自定义属性
-            var methodsAttrList = methodTypes.SelectMany(methodInfo => methodInfo.GetCustomAttributes(typeof(SOAMethod), false)).Cast<SOAMethod>().ToList();
+            var methodsAttrList = methods.SelectMany(methodInfo => methodInfo.GetCustomAttributes(typeof(SOAMethod), false)).Cast<SOAMethod>().ToList();
             // Any two SOAMethod attributes on the type with the same case-insensitive name and
             // version but different MethodKeys make every lookup on this type fail.
             if (methodsAttrList.Select(apiMethod => methodsAttrList.FindAll(li => li.Name.ToLower() == apiMethod.Name.ToLower() && li.Version == apiMethod.Version && li.MethodKey != apiMethod.MethodKey)).Any(li => li.Count > 0))
@@ -59,28 +59,28 @@ namespace Ant.SOA.Core.Utility
                 if (header.MethodVersion > 1)
                     throw new Exception("请求方法不存在");
                 //如果未找到则找方法名与请求方法名相同的方法
-                foreach (var info in methodTypes.Where(p => p.Name.ToLower() == header.MethodName.ToLower()))
+                foreach (var info in methods.Where(p => p.Name.ToLower() == header.MethodName.ToLower()))
                 {
                     return info;
                 }
             }
             //找到方法属性信息对应的方法信息
-            return methodTypes.Select(info => new { info, attList = info.GetCustomAttributes(typeof(SOAMethod), false).ToList().Cast<SOAMethod>() }).Select(a => new { a, m = a.attList.ToList().Find(p => p.Name.ToLower() == header.MethodName.ToLower() && p.Version == header.MethodVersion) }).Where(a => a.m != null).Select(a => a.a.info).FirstOrDefault() ??
-                methodTypes.Select(info => new { info, attList = info.GetCustomAttributes(typeof(SOAMethod), false) }).Select(a => new { a, findMethod = a.attList.Cast<SOAMethod>().ToList().Find(p => currAPIMethod != null && p.MethodKey == currAPIMethod.MethodKey) }).Where(a => a.findMethod != null).Select(a => a.a.info).FirstOrDefault();
+            return methods.Select(info => new { info, attList = info.GetCustomAttributes(typeof(SOAMethod), false).ToList().Cast<SOAMethod>() }).Select(a => new { a, m = a.attList.ToList().Find(p => p.Name.ToLower() == header.MethodName.ToLower() && p.Version == header.MethodVersion) }).Where(a => a.m != null).Select(a => a.a.info).FirstOrDefault() ??
+                methods.Select(info => new { info, attList = info.GetCustomAttributes(typeof(SOAMethod), false) }).Select(a => new { a, findMethod = a.attList.Cast<SOAMethod>().ToList().Find(p => currAPIMethod != null && p.MethodKey == currAPIMethod.MethodKey) }).Where(a => a.findMethod != null).Select(a => a.a.info).FirstOrDefault();
         }
 
         /// <summary>
         /// 把json数据转成对应对象给反射的业务类使用
         /// </summary>
-        internal static IResonseEntity GetSOARequest(Type businessType, ISOARespond soaRespond)
+        internal static IResonseEntity GetSOAResponse(Type businessType, ISOARespond soaRespond)
         {
-            System.Reflection.MethodInfo methodParam = GetBusinessMethodParamType(businessType, soaRespond.Request.Header);
-            if (methodParam == null) throw new SOAException(ResponseCode.MessageError.C6005, "未找到方法");
+            System.Reflection.MethodInfo businessMethod = GetBusinessMethod(businessType, soaRespond.Request.Header);
+            if (businessMethod == null) throw new SOAException(ResponseCode.MessageError.C6005, "未找到方法");
             try
             {
                 // Invoked with a null target, so the method must be static and take the body and
                 // the response header in that order.
-                return (IResonseEntity)methodParam.Invoke(null, new object[] { soaRespond.Request.Body ,soaRespond.ResponseHeader});
+                return (IResonseEntity)businessMethod.Invoke(null, new object[] { soaRespond.Request.Body ,soaRespond.ResponseHeader});
             }
             catch (System.Reflection.TargetInvocationException ex)
             {

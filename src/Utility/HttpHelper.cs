@@ -28,40 +28,40 @@ namespace Ant.SOA.Core.Utility
         {
             if (string.IsNullOrWhiteSpace(url)) throw new Exception("请求url为空");
             if (data == null) data = "";
-            var w = WebRequest.Create(url) as HttpWebRequest;
+            var request = WebRequest.Create(url) as HttpWebRequest;
             // A URL whose scheme does not yield an HttpWebRequest returns null, which the JSON
             // requester reports as empty data.
-            if (w == null) return null;
-            w.Timeout = timeout;
-            w.Method = "POST";
+            if (request == null) return null;
+            request.Timeout = timeout;
+            request.Method = "POST";
             byte[] content = Encoding.UTF8.GetBytes(data);
 
 
             // Every payload is sent with this content type; the body bytes are UTF-8 to match the
             // charset.
-            w.ContentType = "application/xml;charset=utf-8";
+            request.ContentType = "application/xml;charset=utf-8";
             // Length in bytes, not characters: "中" counts as 3.
-            w.ContentLength = content.Length;
+            request.ContentLength = content.Length;
 
 
             // Headers must be set before GetRequestStream; changing them after the stream is
             // opened throws.
-            AddRequestTrackToRequestHeader(w);
+            AddRequestTrackToRequestHeader(request);
 
-            using (var stream = w.GetRequestStream())
+            using (var stream = request.GetRequestStream())
             {
                 stream.Write(content, 0, content.Length);
                 // A non-success HTTP status makes GetResponse throw a WebException rather than
                 // return a body.
-                using (var response = (HttpWebResponse)w.GetResponse())
+                using (var response = (HttpWebResponse)request.GetResponse())
                 {
                     using (Stream responseStream = response.GetResponseStream())
                     {
                         if (responseStream == null) { return null; }
                         string result;
-                        using (var p = new StreamReader(responseStream))
+                        using (var reader = new StreamReader(responseStream))
                         {
-                            result = p.ReadToEnd();
+                            result = reader.ReadToEnd();
                         }
                         return result;
                     }

@@ -60,16 +60,16 @@ namespace Ant.SOA.Core.Utility
         {
             // This compares names with the type arguments removed, so List<int> and IList<string>
             // both match, but arrays and other collection types do not.
-            var listType = GetTypeStartName(type);
-            var oType = GetTypeStartName(typeof(List<object>));
-            var oType2 = GetTypeStartName(typeof(IList<object>));
-            if (listType.Equals(oType))
+            var typeName = GetTypeStartName(type);
+            var listName = GetTypeStartName(typeof(List<object>));
+            var iListName = GetTypeStartName(typeof(IList<object>));
+            if (typeName.Equals(listName))
             {
                 return true;
             }
             else
             {
-                if (listType.Equals(oType2))
+                if (typeName.Equals(iListName))
                     return true;
                 else
                     return false;

@@ -21,10 +21,10 @@ namespace Ant.SOA.Core.Utility
         {
             // Keys are word characters only and empty values do not match. An input of
             // "a=1&b=&c=2" gives a and c only.
-            Regex regIndex = new Regex(@"(^|&)?(\w+)=([^&]+)(&|$)?", RegexOptions.Compiled);
-            MatchCollection matchRey = regIndex.Matches(param);
+            Regex paramRegex = new Regex(@"(^|&)?(\w+)=([^&]+)(&|$)?", RegexOptions.Compiled);
+            MatchCollection matches = paramRegex.Matches(param);
             // Keys are lowercased; of a key that appears twice, the last value is kept.
-            var dic = matchRey.Cast<Match>().GroupBy(m => m.Result("$2").ToLower()).ToDictionary(g => g.Key, g => g.Last().Result("$3"));
+            var dic = matches.Cast<Match>().GroupBy(m => m.Result("$2").ToLower()).ToDictionary(g => g.Key, g => g.Last().Result("$3"));
 
             return dic;
         }

@@ -87,7 +87,7 @@ namespace Ant.SOA.Core.Entities.ESB
             {
                 try
                 {
-                    // Any lookup failure returns an empty string, which CheckIsDisableable treats
+                    // Any lookup failure returns an empty string, which CheckIsDisabled treats
                     // as a reason to skip sending.
                     return SOAConfig.Instance.GetUrl("Ant.SOA.ESB").Url;
                 }
@@ -98,7 +98,7 @@ namespace Ant.SOA.Core.Entities.ESB
             }
         }
 
-        private static string LOGURL
+        private static string LogUrl
         {
             get
             {
@@ -113,7 +113,7 @@ namespace Ant.SOA.Core.Entities.ESB
             }
         }
 
-        private bool _configDisableESB
+        private bool ConfigDisableESB
         {
             get
             {
@@ -248,7 +248,7 @@ namespace Ant.SOA.Core.Entities.ESB
             {
                 // Checked before the null log test, so this may fetch bus status over HTTP even
                 // when there is nothing to send.
-                if (CheckIsDisableable())
+                if (CheckIsDisabled())
                 {
                     return;
                 }
@@ -257,7 +257,7 @@ namespace Ant.SOA.Core.Entities.ESB
                     return;
                 }
                 var sendData = (log is LogServerDataEntity ? ESBActionType.logSrv.ToString() : "") + SerializerFactory.ToSerialize(log, SerializerType.JSON);
-                HttpHelper.GetResponse(LOGURL, sendData, ESBRequestTimeoutMilliseconds);
+                HttpHelper.GetResponse(LogUrl, sendData, ESBRequestTimeoutMilliseconds);
             }
             catch (Exception)
             {
@@ -275,7 +275,7 @@ namespace Ant.SOA.Core.Entities.ESB
         {
             try
             {
-                if (_configDisableESB)
+                if (ConfigDisableESB)
                 {
                     return null;
                 }
@@ -312,7 +312,7 @@ namespace Ant.SOA.Core.Entities.ESB
 
             try
             {
-                if (_configDisableESB)
+                if (ConfigDisableESB)
                 {
                     return null;
                 }
@@ -341,12 +341,12 @@ namespace Ant.SOA.Core.Entities.ESB
         {
             try
             {
-                if (_configDisableESB)
+                if (ConfigDisableESB)
                 {
                     return;
                 }
-                var postLogToESB = new Action<SOAInnerExceptionHandler>(HandleException);
-                postLogToESB.BeginInvoke(handler, null, null);
+                var handleException = new Action<SOAInnerExceptionHandler>(HandleException);
+                handleException.BeginInvoke(handler, null, null);
             }
             catch (Exception)
             {
@@ -357,7 +357,7 @@ namespace Ant.SOA.Core.Entities.ESB
         {
             try
             {
-                if (_configDisableESB)
+                if (ConfigDisableESB)
                 {
                     return;
                 }
@@ -420,20 +420,20 @@ namespace Ant.SOA.Core.Entities.ESB
         /// 是否禁用ESB
         /// </summary>
         /// <returns></returns>
-        private bool CheckIsDisableable()
+        private bool CheckIsDisabled()
         {
             //ESB模块已被核心类库配置为关闭
-            if (_configDisableESB)
+            if (ConfigDisableESB)
             {
                 return true;
             }
             //当禁用ESB的功能已被触发
-            if (IsDisableESBCosError())
+            if (IsDisableByError())
             {
                 return true;
             }
             //ESB地址为空的话
-            if (string.IsNullOrWhiteSpace(LOGURL) || string.IsNullOrWhiteSpace(ESBUrl))
+            if (string.IsNullOrWhiteSpace(LogUrl) || string.IsNullOrWhiteSpace(ESBUrl))
             {
                 return true;
             }
@@ -465,7 +465,7 @@ namespace Ant.SOA.Core.Entities.ESB
         /// 通讯异常，禁用ESB
         /// </summary>
         /// <returns></returns>
-        private bool IsDisableESBCosError()
+        private bool IsDisableByError()
         {
             if (_isDisableESB)
             {

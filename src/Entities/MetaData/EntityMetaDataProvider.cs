@@ -70,7 +70,7 @@ namespace Ant.SOA.Core.Entities.MetaData
             foreach (var info in properties)
             {
                 object val = info.GetValue(obj, null);
-                string item = ScrapeName(data.MetaName,info.Name);
+                string item = CombineName(data.MetaName,info.Name);
                 var itemData=CreateMetaData(val, info.PropertyType,item, walking);
 
                 if (itemData == null) continue;
@@ -91,7 +91,7 @@ namespace Ant.SOA.Core.Entities.MetaData
             }
         }
 
-        private static string ScrapeName(string front,string back)
+        private static string CombineName(string front,string back)
         {
             if (string.IsNullOrWhiteSpace(front))
             {

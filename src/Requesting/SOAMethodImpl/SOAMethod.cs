@@ -30,7 +30,7 @@ namespace Ant.SOA.Core.Requesting.SOAMethodImpl
             _entityAssembly = entityAssembly;
             // Throws when either configured entity name has no matching type, so a bad
             // configuration fails before any requester is built.
-            SetRequestEntityType();
+            SetEntityTypes();
         }
 
         
@@ -105,7 +105,7 @@ namespace Ant.SOA.Core.Requesting.SOAMethodImpl
         /// <summary>
         /// 通过方法名称未获取请求实体和响应实体类型，并将类型信息储存已便获取时使用
         /// </summary>
-        private void SetRequestEntityType()
+        private void SetEntityTypes()
         {
             List<Type> entityTypeList = _entityAssembly.GetTypes().ToList();
             // Type names are compared case-insensitively without namespace; with duplicate names

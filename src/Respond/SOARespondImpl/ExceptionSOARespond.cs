@@ -10,12 +10,12 @@ namespace Ant.SOA.Core.Respond.SOARespondImpl
     /// </summary>
     internal sealed class ExceptionSOARespond : ISOARespond
     {
-        private readonly Exception _innerEx;
+        private readonly Exception _exception;
         private readonly IRespondBuilder _contentBuilder;
 
         public ExceptionSOARespond(Exception ex, ResponseHeaderEntity header)
         {
-            _innerEx = ex ?? new SOAException(Enums.ResponseCode.AppError.C4000, "错误捕获异常");
+            _exception = ex ?? new SOAException(Enums.ResponseCode.AppError.C4000, "错误捕获异常");
             _contentBuilder = new RespondBuilder();
             ResponseHeader = header ?? new ResponseHeaderEntity(Enums.ResponseCode.AppError.C4000, "请求头部未初始化");
         }
@@ -29,12 +29,12 @@ namespace Ant.SOA.Core.Respond.SOARespondImpl
         public string GetRespondContent()
         {
             string rspCode = Enums.ResponseCode.GetRspCode(Enums.ResponseCode.AppError.C4000);
-            SOAException buzException = _innerEx as SOAException;
-            if (buzException != null)
+            SOAException soaException = _exception as SOAException;
+            if (soaException != null)
             {
-                rspCode = Enums.ResponseCode.GetRspCode(buzException.RspCode);
+                rspCode = Enums.ResponseCode.GetRspCode(soaException.RspCode);
             }
-            string rspDesc = _innerEx.Message;
+            string rspDesc = _exception.Message;
 
             if (string.IsNullOrWhiteSpace(rspCode) || rspCode.StartsWith("0"))
             {
@@ -44,12 +44,12 @@ namespace Ant.SOA.Core.Respond.SOARespondImpl
             //序列化响应头 用于返回供调试
             ResponseHeader.RspCode = rspCode;
             ResponseHeader.RspDesc = rspDesc;
-            ResponseHeader.RspExceptionMessage = _innerEx.Message;
-            ResponseHeader.RspException = _innerEx.StackTrace;
-            if (_innerEx.InnerException != null)
+            ResponseHeader.RspExceptionMessage = _exception.Message;
+            ResponseHeader.RspException = _exception.StackTrace;
+            if (_exception.InnerException != null)
             {
-                ResponseHeader.RspInnerExceptionMessage = _innerEx.InnerException.Message;
-                ResponseHeader.RspInnerException = _innerEx.InnerException.StackTrace;
+                ResponseHeader.RspInnerExceptionMessage = _exception.InnerException.Message;
+                ResponseHeader.RspInnerException = _exception.InnerException.StackTrace;
             }
 
             ResponseHeader.InterfaceProcessEnd = DateTime.Now;

@@ -19,32 +19,32 @@ namespace Ant.SOA.Core.Utility.Serialization {
             if (obj == null)
                 return "";
 
-            string json;
+            string xml;
             DataContractSerializer serializer = new DataContractSerializer(obj.GetType());
 
             using (MemoryStream stream = new MemoryStream()) {
                 serializer.WriteObject(stream, obj);
                 // DataContractSerializer writes UTF-8 to a stream, so the bytes are decoded with
                 // the same encoding.
-                json = Encoding.UTF8.GetString(stream.ToArray());
+                xml = Encoding.UTF8.GetString(stream.ToArray());
                 stream.Close();
             }
 
-            return json;
+            return xml;
         }
 
         /// <summary>
         /// 将XML字符串，转为实体
         /// </summary>
         /// <typeparam name="T"></typeparam>
-        /// <param name="jsonString"></param>
+        /// <param name="xmlString"></param>
         /// <returns></returns>
-        public static T GetObject<T>(string jsonString) {
+        public static T GetObject<T>(string xmlString) {
             // There is no blank-text check here. Null text makes Encoding.GetBytes throw
             // ArgumentNullException, and an empty string fails inside ReadObject.
             var serializer = new DataContractSerializer(typeof(T));
 
-            using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(jsonString))) {
+            using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(xmlString))) {
                 T obj = (T)serializer.ReadObject(stream);
                 stream.Close();
                 return obj;
@@ -54,14 +54,14 @@ namespace Ant.SOA.Core.Utility.Serialization {
         /// <summary>
         /// 将XML字符串，转为实体
         /// </summary>
-        /// <param name="jsonString"></param>
+        /// <param name="xmlString"></param>
         /// <returns></returns>
-        public static object GetObject(string jsonString, Type objType) {
+        public static object GetObject(string xmlString, Type objType) {
             // As in the generic overload, blank text is not mapped to null and reaches the
             // serializer.
             DataContractSerializer serializer = new DataContractSerializer(objType);
 
-            using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(jsonString))) {
+            using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(xmlString))) {
                 object obj = serializer.ReadObject(stream);
                 stream.Close();
                 return obj;
