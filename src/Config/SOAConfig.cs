@@ -146,7 +146,7 @@ namespace Ant.SOA.Core.Config
             {
                 try
                 {
-                    return String.Format("{0}{1}", AppDomain.CurrentDomain.BaseDirectory, @"App_Data\Config\Ant.SOA.Interface.Config");
+                    return String.Format("{0}{1}", AppDomain.CurrentDomain.BaseDirectory, SOAConst.SOAConfigDefaultPath);
                 }
                 catch (Exception ex)
                 {
@@ -196,7 +196,7 @@ namespace Ant.SOA.Core.Config
                 {
                     // Computed once and cached; the registry URL cache file lives beside the main
                     // config under App_Data\Config\SOAConfig.
-                    if (String.IsNullOrWhiteSpace(_remoteUrlConfigPath)) _remoteUrlConfigPath = String.Format("{0}{1}", AppDomain.CurrentDomain.BaseDirectory, @"App_Data\Config\SOAConfig\Ant.SOA.Interface.Url.Config");
+                    if (String.IsNullOrWhiteSpace(_remoteUrlConfigPath)) _remoteUrlConfigPath = String.Format("{0}{1}", AppDomain.CurrentDomain.BaseDirectory, SOAConst.SOAConfigUrlTempPath);
                 }
                 catch (Exception ex)
                 {

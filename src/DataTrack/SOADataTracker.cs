@@ -84,7 +84,7 @@ namespace Ant.SOA.Core.DataTrack
 
                 // Sends to the URL configured under namespace "Ant.SOA.ESB.Log"; if it is missing,
                 // GetUrl throws and the catch below drops the send.
-                var config = SOAConfig.Instance.GetUrl("Ant.SOA.ESB.Log");
+                var config = SOAConfig.Instance.GetUrl(SOAConst.SOA_ESB_LOG_URL_NAMESPACE);
                 if (config == null || String.IsNullOrWhiteSpace(config.Url))
                 {
                     return;

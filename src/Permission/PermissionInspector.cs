@@ -33,7 +33,7 @@ namespace Ant.SOA.Core.Permission
                 try
                 {
                     cachePath = string.Format("{0}{1}", AppDomain.CurrentDomain.BaseDirectory,
-                                              @"App_Data\Config\SOAConfig\Ant.SOA.Interface.Permission.Config");
+                                              SOAConst.SOAConfigPermissionTempPath);
                 }
                 catch (Exception ex)
                 {

@@ -31,7 +31,7 @@ namespace Ant.SOA.Core.Respond
             if (_entity != null)
             {
                 EncodeEntity();
-                sb.AppendFormat("{0}{1}", "#antsoa#",SerializerFactory.ToSerialize(_entity, SerializerType.JSON));
+                sb.AppendFormat("{0}{1}", SOAConst.SOA_SERIALIZE_SPLITMARK,SerializerFactory.ToSerialize(_entity, SerializerType.JSON));
             }
             return sb.ToString();
             

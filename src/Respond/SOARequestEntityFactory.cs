@@ -24,7 +24,7 @@ namespace Ant.SOA.Core.Respond
             switch (version)
             {//新增协议请按照版本号依次新增case
                 case ProtocolVersion.V201204261002:
-                    return HandleRequest(request.Substring(12));
+                    return HandleRequest(request.Substring(SOAConst.SOAProtocolVersionLength));
                 default:
                     throw new SOAException(ResponseCode.ConfigError.C7003, "协议版本未识别");
             }
@@ -33,7 +33,7 @@ namespace Ant.SOA.Core.Respond
 
         private static ISOARequestEntity HandleRequest(string request)
         {//当前协议格式为#antsoa#为分隔符，将请求头转化为 当前请求头相关对象，将请求体 转化为 请求体相关对象
-            string[] parts = Regex.Split(request, "#antsoa#", RegexOptions.IgnoreCase);
+            string[] parts = Regex.Split(request, SOAConst.SOA_SERIALIZE_SPLITMARK, RegexOptions.IgnoreCase);
             RequestHeaderEntity header;
             IRequestEntity entity = null;
             switch (parts.Length)
@@ -60,7 +60,7 @@ namespace Ant.SOA.Core.Respond
         private static ProtocolVersion GetProtocolFromRequest(string request)
         {
             //根据协议判断当前请求的版本，以协议作为分割区分，老版本和新版本之间独立，不能有任何依赖
-            string version = request.Substring(0, 12);
+            string version = request.Substring(0, SOAConst.SOAProtocolVersionLength);
             ProtocolVersion protocolVersion;
             Enum.TryParse(version, false, out protocolVersion);
             //throw ex if version is not defined (if name is not exist)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Ant.SOA.Core.Utility;
 
 namespace Ant.SOA.Core.SOAAssembly
 {
@@ -13,7 +14,7 @@ namespace Ant.SOA.Core.SOAAssembly
 
         private EntityAssembly()
         {
-            this.CurrentAssemblyList = AppDomain.CurrentDomain.GetAssemblies().ToList().FindAll(p => p.FullName.StartsWith("Ant.SOA.Interface.", StringComparison.OrdinalIgnoreCase));
+            this.CurrentAssemblyList = AppDomain.CurrentDomain.GetAssemblies().ToList().FindAll(p => p.FullName.StartsWith(SOAConst.SOANamespacePrefixContract, StringComparison.OrdinalIgnoreCase));
         }
         internal static EntityAssembly Instance
         {

@@ -89,7 +89,7 @@ namespace Ant.SOA.Core.Entities.ESB
                 {
                     // Any lookup failure returns an empty string, which CheckIsDisabled treats
                     // as a reason to skip sending.
-                    return SOAConfig.Instance.GetUrl("Ant.SOA.ESB").Url;
+                    return SOAConfig.Instance.GetUrl(SOAConst.SOA_ESB_URL_NAMESPACE).Url;
                 }
                 catch (Exception)
                 {
@@ -104,7 +104,7 @@ namespace Ant.SOA.Core.Entities.ESB
             {
                 try
                 {
-                    return SOAConfig.Instance.GetUrl("Ant.SOA.ESB.Log").Url;
+                    return SOAConfig.Instance.GetUrl(SOAConst.SOA_ESB_LOG_URL_NAMESPACE).Url;
                 }
                 catch (Exception)
                 {

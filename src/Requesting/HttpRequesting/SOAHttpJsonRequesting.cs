@@ -25,7 +25,7 @@ namespace Ant.SOA.Core.Requesting.HttpRequesting
                 throw new SOAException(ResponseCode.DataError.C2000, "返回数据为空");
             // The reply is split on "#antsoa#": one part is a header only, two parts are a header
             // plus a body, and any other count is rejected.
-            var contents = System.Text.RegularExpressions.Regex.Split(rs, "#antsoa#");
+            var contents = System.Text.RegularExpressions.Regex.Split(rs, SOAConst.SOA_SERIALIZE_SPLITMARK);
 
             switch (contents.Length)
             {
@@ -54,14 +54,14 @@ namespace Ant.SOA.Core.Requesting.HttpRequesting
             // each joined by "#antsoa#".
             return string.Format("{5}{0}{4}{1}{4}{2}{4}{3}", RequestHeader.JSONSerialization,
                 RequestEntity.EntityType.FullName, RequestEntity.EntityType.Assembly.FullName,
-                SerializerFactory.ToSerialize(RequestEntity,SerializerType.JSON), "#antsoa#",RequestHeader.Version);
+                SerializerFactory.ToSerialize(RequestEntity,SerializerType.JSON), SOAConst.SOA_SERIALIZE_SPLITMARK,RequestHeader.Version);
             
         }
         protected override string GetRequestingData()
         {
             return string.Format("{5}{0}{4}{1}{4}{2}{4}{3}", RequestHeader.JSONSerialization,
                 RequestEntity.EntityType.FullName, RequestEntity.EntityType.Assembly.FullName,
-                SerializerFactory.ToSerialize(RequestEntity, SerializerType.JSON), "#antsoa#",RequestHeader.Version);
+                SerializerFactory.ToSerialize(RequestEntity, SerializerType.JSON), SOAConst.SOA_SERIALIZE_SPLITMARK,RequestHeader.Version);
            
         }
     }
