@@ -63,7 +63,7 @@ namespace Ant.SOA.Core.DataTrack
                 Action<Action<String>> asyncAction = AsyncRecord;
                 // Fire-and-forget on a thread-pool delegate; EndInvoke is never called and all
                 // errors are swallowed.
-                IAsyncResult result = asyncAction.BeginInvoke(logAction, null, null);
+                asyncAction.BeginInvoke(logAction, null, null);
             }
             catch
             {

@@ -77,8 +77,7 @@ namespace Ant.SOA.Core.DynamicEntity
             {
                 var jsonSerializer = new JavaScriptSerializer();
                 jsonSerializer.RegisterConverters(new[] { new DynamicJsonConverter() });
-                var v = jsonSerializer.Deserialize(json, typeof(object));
-                return v;
+                return jsonSerializer.Deserialize(json, typeof(object));
             }
             catch (Exception)
             {

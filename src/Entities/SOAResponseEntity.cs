@@ -212,7 +212,7 @@ namespace Ant.SOA.Core.Entities
             var type = this.BodyType ?? obj.GetType();
             var entityConfig = HandlerUtility.GetCustomAttr<SOAEntity>(type);
             // Only entities marked Encodable are decoded; the filter decodes the object in place.
-            if (entityConfig != null && entityConfig.Encodable == true)
+            if (entityConfig != null && entityConfig.Encodable)
             {
                 SOAFieldsFilter filter = new SOAFieldsFilter(obj);
                 filter.Decode();

@@ -23,7 +23,7 @@ namespace Ant.SOA.Core.Utility
             {
                 System.Collections.ICollection attMethods = type.GetCustomAttributes(typeof(T), false);
                 if (attMethods.Count == 0) return null;
-                return (T)attMethods.OfType<T>().ToArray()[0];
+                return attMethods.OfType<T>().ToArray()[0];
             }
             catch (Exception)
             {

@@ -58,12 +58,10 @@ namespace Ant.SOA.Core.Utility
                     using (Stream responseStream = response.GetResponseStream())
                     {
                         if (responseStream == null) { return null; }
-                        string result;
                         using (var reader = new StreamReader(responseStream))
                         {
-                            result = reader.ReadToEnd();
+                            return reader.ReadToEnd();
                         }
-                        return result;
                     }
                 }
             }

@@ -249,8 +249,7 @@ namespace Ant.SOA.Core.Utility
         /// <returns></returns>
         private static object GetValueTypeObj(XmlNode node)
         {
-            string val = node.InnerText.Trim();
-            return val;
+            return node.InnerText.Trim();
         }
 
         /// <summary>

@@ -24,9 +24,7 @@ namespace Ant.SOA.Core.Utility
             Regex paramRegex = new Regex(@"(^|&)?(\w+)=([^&]+)(&|$)?", RegexOptions.Compiled);
             MatchCollection matches = paramRegex.Matches(param);
             // Keys are lowercased; of a key that appears twice, the last value is kept.
-            var dic = matches.Cast<Match>().GroupBy(m => m.Result("$2").ToLower()).ToDictionary(g => g.Key, g => g.Last().Result("$3"));
-
-            return dic;
+            return matches.Cast<Match>().GroupBy(m => m.Result("$2").ToLower()).ToDictionary(g => g.Key, g => g.Last().Result("$3"));
         }
 
         /// <summary>

@@ -193,7 +193,6 @@ namespace Ant.SOA.Core.Entities.ESB
             {
                 logEntity.EntityVersion = reqEntity.EntityType.Assembly.GetName().Version.ToString();
                 logEntity.EntityName = reqEntity.EntityType.FullName;
-                logEntity.EntityName = reqEntity.EntityType.FullName;
             }
 
 
@@ -289,12 +288,11 @@ namespace Ant.SOA.Core.Entities.ESB
                                 .ToObject<Dictionary<string, string>>(urlResponse, SerializerType.JSON);
                     if (urlDictionary != null && urlDictionary.Count > 0)
                     {
-                        var urlConfig = new UrlConfig
+                        return new UrlConfig
                         {
                             Url = urlDictionary[key],
                             NameSpace = key,
                         };
-                        return urlConfig;
                     }
                 }
             }
