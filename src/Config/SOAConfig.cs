@@ -64,12 +64,12 @@ namespace Ant.SOA.Core.Config
         {
             if (String.IsNullOrWhiteSpace(key))
             {
-                throw new SOAException(Enums.ResponseCode.ConfigError.C7000, "接口NameSpace获取错误,key:" + key);
+                throw new SOAException(ResponseCode.ConfigError.C7000, "接口NameSpace获取错误,key:" + key);
             }
 
             if (UrlList == null || UrlList.Count == 0)
             {
-                throw new SOAException(Enums.ResponseCode.ConfigError.C7000, "未读取到接口Url配置,key:"+key);
+                throw new SOAException(ResponseCode.ConfigError.C7000, "未读取到接口Url配置,key:"+key);
             }
 
             // Namespace match ignores case, so "ant.x" and "Ant.X" resolve to the same entry.
@@ -101,7 +101,7 @@ namespace Ant.SOA.Core.Config
                     }
                 }
 
-                throw new SOAException(Enums.ResponseCode.ConfigError.C7000, "未读取到接口Url配置,key:" + key);
+                throw new SOAException(ResponseCode.ConfigError.C7000, "未读取到接口Url配置,key:" + key);
             }
 
             return urlConfig;
@@ -163,14 +163,14 @@ namespace Ant.SOA.Core.Config
                 // Default path is the app base directory plus
                 // App_Data\Config\Ant.SOA.Interface.Config.
                 if (configFile == null) configFile = new FileInfo(ConfigPathDefault);
-                if (!configFile.Exists) throw new SOAException(Enums.ResponseCode.ConfigError.C7000, "未读取到配置文件");
+                if (!configFile.Exists) throw new SOAException(ResponseCode.ConfigError.C7000, "未读取到配置文件");
 
                 string configContent;
                 using (var reader = configFile.OpenText())
                 {
                     configContent = reader.ReadToEnd();
                 }
-                if (String.IsNullOrWhiteSpace(configContent)) throw new SOAException(Enums.ResponseCode.ConfigError.C7000, "配置文件内容为空");
+                if (String.IsNullOrWhiteSpace(configContent)) throw new SOAException(ResponseCode.ConfigError.C7000, "配置文件内容为空");
                 // Parsing runs once now, then again through the file listener on each change, with
                 // ReadConfig as the callback.
                 ReadConfig(configContent);
@@ -184,7 +184,7 @@ namespace Ant.SOA.Core.Config
                 {
                     throw;
                 }
-                throw new SOAException(Enums.ResponseCode.ConfigError.C7000, "读取配置文件失败", ex);
+                throw new SOAException(ResponseCode.ConfigError.C7000, "读取配置文件失败", ex);
             }
         }
 

@@ -24,7 +24,7 @@ namespace Ant.SOA.Core.Entities
             catch (SOAException ex)
             {
                 // Keeps any existing code and fills in C7001 only when none was set.
-                if (ex.RspCode == null) ex.RspCode = Enums.ResponseCode.ConfigError.C7001;
+                if (ex.RspCode == null) ex.RspCode = ResponseCode.ConfigError.C7001;
                 throw;
             }
         }

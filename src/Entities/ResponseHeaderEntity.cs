@@ -187,7 +187,7 @@ namespace Ant.SOA.Core.Entities
         /// </summary>
         public void InitSuccess(string desc = "请求处理成功")
         {
-            RspCode = Enums.ResponseCode.GetRspCode(ResponseCode.Success.C0000);
+            RspCode = ResponseCode.GetRspCode(ResponseCode.Success.C0000);
             RspDesc = desc;
         }
 
@@ -196,7 +196,7 @@ namespace Ant.SOA.Core.Entities
         /// </summary>
         public void InitUnexpected(string desc = "请求处理成功，无预期结果")
         {
-            RspCode = Enums.ResponseCode.GetRspCode(ResponseCode.Success.C0001);
+            RspCode = ResponseCode.GetRspCode(ResponseCode.Success.C0001);
             RspDesc = desc;
         }
 
@@ -206,7 +206,7 @@ namespace Ant.SOA.Core.Entities
         /// <param name="desc">业务描述信息</param>
         public void InitBusinessError(string desc)
         {
-            RspCode = Enums.ResponseCode.GetRspCode(ResponseCode.BusinessError.C8000);
+            RspCode = ResponseCode.GetRspCode(ResponseCode.BusinessError.C8000);
             RspDesc = desc;
         }
 
@@ -227,7 +227,7 @@ namespace Ant.SOA.Core.Entities
             {
                 desc = "初始化ResponseHeader错误";
             }
-            RspCode = Enums.ResponseCode.GetRspCode(code);
+            RspCode = ResponseCode.GetRspCode(code);
             RspDesc = desc;
         }
     }

@@ -20,7 +20,7 @@ namespace Ant.SOA.Core.Entities
         {
             // Both times start equal; ResponseTime changes only through SetResponseTime.
             RequestTime = ResponseTime = DateTime.Now;
-            TransacationID = Ant.SOA.Core.Utility.IdentityGenerator.NewSequentialGuid();
+            TransacationID = IdentityGenerator.NewSequentialGuid();
         }
 
         private object _genericBody;
@@ -109,7 +109,7 @@ namespace Ant.SOA.Core.Entities
             }
         }
 
-        public System.Type BodyType { get; set; }
+        public Type BodyType { get; set; }
 
         public IResonseEntity GetBody()
         {

@@ -49,11 +49,11 @@ namespace Ant.SOA.Core.Requesting
                 log.EntityVersion = entityAssembly.GetName().Version.ToString();
                 return new SOAInterface(interfaceConfig, entityAssembly,log);//返回
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 // The log is passed on so the error is recorded when the caller asks for a
                 // response.
-                return new Requesting.SOAInterfaceImpl.ExceptionSOAInterface(ex,log);
+                return new ExceptionSOAInterface(ex,log);
             }
         }
 
@@ -67,9 +67,9 @@ namespace Ant.SOA.Core.Requesting
             try
             {
                 log = log ?? new MonitorLogEntity();
-                log.BeginTime = System.DateTime.Now;
+                log.BeginTime = DateTime.Now;
                 log.CoreVersion = Assembly.GetCallingAssembly().GetName().Version.ToString();
-                log.SrcSrvName = System.Environment.MachineName;
+                log.SrcSrvName = Environment.MachineName;
                 log.AccountID = SOAConfig.Instance.AccountID;
                 log.ProtocolVersion = SOAConfig.Instance.ProtocolVersion;                
             }

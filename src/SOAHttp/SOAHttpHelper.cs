@@ -14,7 +14,7 @@ namespace Ant.SOA.Core.SOAHttp
            where T:class,IResonseEntity
         {
             // Captured before the call so an exception response reports when the attempt began.
-            DateTime start = System.DateTime.Now;
+            DateTime start = DateTime.Now;
             try
             {
                 ISOAResponseEntity soaRes = new SOARequester(header, entity, typeof(T)).GetResponse();
@@ -34,7 +34,7 @@ namespace Ant.SOA.Core.SOAHttp
         /// <returns>一个ISOAResponseEntity实例对象</returns>
         public static ISOAResponseEntity GetResponse(IRequestEntity entity, RequestHeaderEntity header)
         {
-            DateTime start = System.DateTime.Now;
+            DateTime start = DateTime.Now;
             try
             {
                 // Exceptions from the requester constructor, such as header or protocol errors,

@@ -54,7 +54,7 @@ namespace Ant.SOA.Core.Requesting.SOAMethodImpl
                 }
                 
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 return new ExceptionSOARequester(ex,_monitorLog);
             }
@@ -75,7 +75,7 @@ namespace Ant.SOA.Core.Requesting.SOAMethodImpl
                 _monitorLog.EntityName = requestEntity.GetType().FullName;
                 return new SOARequester(_methodConfig, requestEntity, _responseEntityType,_monitorLog);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
 
                 return new ExceptionSOARequester(ex,_monitorLog);
@@ -96,7 +96,7 @@ namespace Ant.SOA.Core.Requesting.SOAMethodImpl
                 _monitorLog.EntityName = requestEntity.GetType().FullName;
                 return new SOARequester(_methodConfig, requestEntity, _responseEntityType,_monitorLog);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 return new ExceptionSOARequester(ex,_monitorLog);
             }
@@ -111,10 +111,10 @@ namespace Ant.SOA.Core.Requesting.SOAMethodImpl
             // Type names are compared case-insensitively without namespace; with duplicate names
             // in the assembly the first found wins.
             Type requestEntityType = entityTypeList.Find(t => t.Name.ToLower() == _methodConfig.RequestEntityName.ToLower());
-            SOADebugger.AssertIsNotNull(requestEntityType, new Exceptions.SOAException(Enums.ResponseCode.ConfigError.C7004, string.Format("未通过配置的请求实体名称{0}获取到类型", _methodConfig.RequestEntityName)));
+            SOADebugger.AssertIsNotNull(requestEntityType, new SOAException(ResponseCode.ConfigError.C7004, string.Format("未通过配置的请求实体名称{0}获取到类型", _methodConfig.RequestEntityName)));
             this._requestEntityType = requestEntityType;
             Type responseEntityType = entityTypeList.Find(t => t.Name.ToLower() == _methodConfig.ResponseEntityName.ToLower());
-            SOADebugger.AssertIsNotNull(responseEntityType, new Exceptions.SOAException(Enums.ResponseCode.ConfigError.C7004, string.Format("未通过配置的响应实体名称{0}获取到类型", _methodConfig.ResponseEntityName)));
+            SOADebugger.AssertIsNotNull(responseEntityType, new SOAException(ResponseCode.ConfigError.C7004, string.Format("未通过配置的响应实体名称{0}获取到类型", _methodConfig.ResponseEntityName)));
             _responseEntityType = responseEntityType;
         }
 
@@ -129,14 +129,14 @@ namespace Ant.SOA.Core.Requesting.SOAMethodImpl
                 // "as" gives null rather than throwing when the type does not implement
                 // IRequestEntity, hence the assertion that follows.
                 IRequestEntity entity = Activator.CreateInstance(_requestEntityType) as IRequestEntity;
-                SOADebugger.AssertIsNotNull(entity, new Exceptions.SOACallerException("创建请求实体失败"));
+                SOADebugger.AssertIsNotNull(entity, new SOACallerException("创建请求实体失败"));
                 return entity;
             }
             catch(Exception ex)
             {
                 // Every creation failure, including the assertion above, is rewrapped with
                 // AppError.C4000 and kept as the inner exception.
-                throw new Exceptions.SOACallerException("创建实体失败",ResponseCode.AppError.C4000,ex);
+                throw new SOACallerException("创建实体失败",ResponseCode.AppError.C4000,ex);
             }
         }
 
@@ -161,7 +161,7 @@ namespace Ant.SOA.Core.Requesting.SOAMethodImpl
                 if (string.IsNullOrWhiteSpace(property)) continue;
                 // A value that cannot convert to the property type throws, and the whole request
                 // becomes an ExceptionSOARequester.
-                info.SetValue(reqEntity, Ant.SOA.Core.Utility.Convertor.ConvertByType(paramDic[property], info.PropertyType), null);
+                info.SetValue(reqEntity, Convertor.ConvertByType(paramDic[property], info.PropertyType), null);
             }
             return reqEntity;
         }

@@ -14,7 +14,7 @@ namespace Ant.SOA.Core.Requesting.SOARequesterImpl
         public ExceptionSOARequester(Exception ex,MonitorLogEntity log)
         {
             // A null exception is replaced so GetResponse always has a message to log.
-            _passException = ex??new Exceptions.SOAException(ResponseCode.AppError.C4000,"异常传递错误");
+            _passException = ex??new SOAException(ResponseCode.AppError.C4000,"异常传递错误");
             _monitorLog = log ?? new MonitorLogEntity();
         }
 
@@ -44,7 +44,7 @@ namespace Ant.SOA.Core.Requesting.SOARequesterImpl
             // The failure is logged on every call, so calling GetResponse twice saves the log
             // twice.
             ESBFunctionalityHandle.Instance.BeginSaveLog(_monitorLog);
-            return new ExceptionSOAResponseEntity(_passException,System.DateTime.Now);
+            return new ExceptionSOAResponseEntity(_passException,DateTime.Now);
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Ant.SOA.Core.Requesting.SOARequesterImpl
             // Replaced on both paths below; this initial value is never the one returned.
             ISOAResponseEntity responseEntity = new SOAResponseEntity();
             responseEntity.BodyType = _responseEntityType;
-            DateTime start = System.DateTime.Now;
+            DateTime start = DateTime.Now;
             try
             {
                 responseEntity = _soaRequesting.GetResponse();
