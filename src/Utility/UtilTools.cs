@@ -9,6 +9,17 @@ namespace Ant.SOA.Core.Utility
     public static class UtilTools
     {
         /// <summary>
+        /// Adds obj to a copy of the objects being walked. False when obj is already among them,
+        /// reached again through a back reference, so it is not walked twice.
+        /// </summary>
+        internal static bool TryEnterWalk(ref List<object> walking, object obj)
+        {
+            if (walking != null && walking.Exists(o => ReferenceEquals(o, obj))) return false;
+            walking = new List<object>(walking ?? new List<object>()) { obj };
+            return true;
+        }
+
+        /// <summary>
         /// 该方法用于拆分http请求参数
         /// </summary>
         /// <param name="param"></param>

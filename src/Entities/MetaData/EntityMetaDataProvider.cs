@@ -18,8 +18,7 @@ namespace Ant.SOA.Core.Entities.MetaData
 
             // An object already being walked, reached again through a back reference, keeps its
             // own metadata without its members.
-            if (!TypeHelper.IsComplex(data.EntityType) || walking != null && walking.Exists(o => ReferenceEquals(o, obj))) return data;
-            walking = new List<object>(walking ?? new List<object>()) { obj };
+            if (!TypeHelper.IsComplex(data.EntityType) || !UtilTools.TryEnterWalk(ref walking, obj)) return data;
 
             if (TypeHelper.IsList(data.EntityType))
             {

@@ -22,9 +22,8 @@ namespace Ant.SOA.Core.Utility.Serialization {
             // Walks every public property recursively. A broken field rule throws SOAException
             // with C1003; an unsupported type or a bad pattern throws with C4000. An object already
             // being walked, reached again through a back reference, is not walked twice.
-            if (entity == null || walking != null && walking.Exists(o => ReferenceEquals(o, entity)))
+            if (entity == null || !UtilTools.TryEnterWalk(ref walking, entity))
                 return;
-            walking = new List<object>(walking ?? new List<object>()) { entity };
             var type = entity.GetType();
             foreach (PropertyInfo info in type.GetProperties()) {
                 CheckAttrByType(info, info.GetValue(entity, null), walking);
@@ -159,9 +158,8 @@ namespace Ant.SOA.Core.Utility.Serialization {
         /// </summary>
         public static void FilterEntity(this object entity, List<object> walking = null) {
             // As in CheckEntityAttr, a back reference is not walked twice.
-            if (entity == null || walking != null && walking.Exists(o => ReferenceEquals(o, entity)))
+            if (entity == null || !UtilTools.TryEnterWalk(ref walking, entity))
                 return;
-            walking = new List<object>(walking ?? new List<object>()) { entity };
             var type = entity.GetType();
             foreach (PropertyInfo info in type.GetProperties()) {
                 FilterEntityByType(info, info.GetValue(entity, null), entity, walking);
